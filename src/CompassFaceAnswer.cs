@@ -1,0 +1,69 @@
+using UnityEngine;
+
+public class CompassFaceAnswer:CompassFace
+{
+	private CompassTextField textField;
+	private CompassWheel[] aWheels;
+	
+	private CompassFaceDocs answerFace;
+	private Compass m_Compass;
+	
+	public CompassFaceAnswer(Collider faceCollider, CompassCamera faceCamera,GameObject on,CompassTextField text,CompassFaceDocs answer, Compass comp):base(faceCollider,faceCamera,on)
+	{
+		m_Compass=comp;
+		answerFace=answer;
+		textField=text;
+	}
+	
+	public override float GetCameraRotation()
+	{
+		return 90.0f;
+	}
+	
+	public override void Pause(bool bPause)
+	{
+		// The text field is hidden during pause so it takes no input.
+		SetEnable(!bPause);
+		base.Pause(bPause);
+	}
+	
+	public override void SetEnable(bool bEnable)
+	{
+		SetTextFieldEnable(bEnable);
+	}
+	
+	public override void Reset()
+	{
+		textField.Reset();
+	}
+	
+	private void SetTextFieldEnable(bool bEnable)
+	{
+		textField.SetActive(bEnable);
+	}
+
+	protected override void OnPlayingBegin ()
+	{
+	}
+	
+	protected override void OnPlayingUpdate ()
+	{
+		if(textField.IsValueChanged())
+		{	
+			// A correct answer zooms out and resets both the document and the field. A wrong one
+			// only plays the failure feedback and keeps the text.
+			if(Singleton<RiddleManager>.Instance.SetAnswer(textField.GetValue()))
+			{
+				answerFace.Reset();
+				textField.Reset();
+				Singleton<SoundManager>.Instance.PlaySound("Interface_Validation",false,0.75f);
+				Exit();
+				m_Compass.PlayAnswer(true);
+			}
+			else
+			{
+				m_Compass.PlayAnswer(false);
+			}
+		}
+	}
+}
