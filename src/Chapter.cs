@@ -328,6 +328,7 @@ public class Chapter0 : Chapter
         m_lstStage.Add(new Stage_CV_Chap5(this));
         m_lstStage.Add(new Stage_CV_Chap2(this));
         m_lstStage.Add(new Stage_CV_Gazette(this));
+        m_lstStage.Add(new Stage_RiddleViewer(this));
     }
 }
 

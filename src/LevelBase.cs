@@ -716,8 +716,8 @@ public abstract class LevelBase : StateGraphMB
             }
             else
             {
-                // This horizontal guard compares mousePosition.y against half the bar's width.
-                if (Input.mousePosition.y - (m_rectScroll.width / 2) > 0)
+                // The bar stays within the screen's left edge.
+                if (Input.mousePosition.x - (m_rectScroll.width / 2) > 0)
                 {
                     if (Input.mousePosition.x + (m_rectScroll.width / 2) < Screen.width)
                     {

@@ -41,7 +41,7 @@ public class LevelMG_BaronCorvo : LevelMG
 
 	void RandomRotationY(GameObject go)
 	{
-		go.transform.localEulerAngles = new Vector3(go.transform.localEulerAngles.x,Random.Range(0,360),go.transform.localEulerAngles.y);
+		go.transform.localEulerAngles = new Vector3(go.transform.localEulerAngles.x,Random.Range(0,360),go.transform.localEulerAngles.z);
 	}
 	protected override void OnStart ()
 	{

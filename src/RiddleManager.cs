@@ -277,10 +277,8 @@ public class RiddleManager : Singleton<RiddleManager>
             case EAnswerCondition.BEGIN:
                 foreach (string strSol in (aRiddleGroups[riddleCode].PhaseList[phase] as DocAnswer).Answer)
                 {
-                    // The check is whether the solution starts with the player's answer, so a
-                    // short prefix passes. For "CHATEAU", the answer "CHA" is accepted, and an
-                    // empty answer matches every solution.
-                    if (strSol.ToUpper().StartsWith(strAnswer.ToUpper()))
+                    // The player's answer must begin with the solution.
+                    if (strAnswer.ToUpper().StartsWith(strSol.ToUpper()))
                     {
                         ChangePhase();
                         return true;
@@ -290,9 +288,8 @@ public class RiddleManager : Singleton<RiddleManager>
             case EAnswerCondition.CONTAIN:
                 foreach (string strSol in (aRiddleGroups[riddleCode].PhaseList[phase] as DocAnswer).Answer)
                 {
-                    // The solution only has to contain the answer, so any fragment passes and an
-                    // empty answer always passes.
-                    if (strSol.ToUpper().Contains(strAnswer.ToUpper()))
+                    // The player's answer must contain the solution.
+                    if (strAnswer.ToUpper().Contains(strSol.ToUpper()))
                     {
                         ChangePhase();
                         return true;

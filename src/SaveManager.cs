@@ -154,10 +154,9 @@ public class SaveManager : Singleton<SaveManager>
                             {
                                 m_XMLDoc.Load(reader);
                             }
-                            // The backup path does not load the riddle node, so m_aRiddleData
-                            // keeps whatever it held before this call.
                             LoadStage(m_XMLDoc.DocumentElement.SelectSingleNode("descendant::stage"));
                             LoadGazette(m_XMLDoc.DocumentElement.SelectSingleNode("descendant::gazette"));
+                            LoadRiddle(m_XMLDoc.DocumentElement.SelectSingleNode("descendant::riddle"));
                         }
                         catch
                         {

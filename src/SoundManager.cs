@@ -68,7 +68,7 @@ public class SoundManager : Singleton<SoundManager>
         return false;
     }
 
-    public void PlaySound(string strName, bool Loop, float fVolume = 1f,float fadeTime = 0f)
+    public void PlaySound(string strName, bool Loop = false, float fVolume = 1f,float fadeTime = 0f)
     {
 		if(m_bMute)
 		{

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using CielaSpike;
 
 /// <summary>
 /// Arsenal return scene. Progress is kept in m_iStep: 0 on first entry, 5 and 15 are set when

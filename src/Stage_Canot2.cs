@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using CielaSpike;
 
 /// <summary>
 /// Boat scene. It opens with the intro cutscene, then the riddle; getting the object leads to the

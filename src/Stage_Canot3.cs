@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using CielaSpike;
 
 /// <summary>
 /// Boat scene of chapter 5. It has the same flow as Canot2: intro, riddle, object received, then

@@ -132,7 +132,7 @@ public class Stage_Cour : Stage
 		// on, and m_bWait blocks clicks meanwhile.
 		if (m_iStep == 20)
 		{
-			WaitAndDo(5f, m_Chapter.Next);
+			WaitAndDo(5f, delegate { m_Chapter.Next(); });
 			m_bWait = true;
 			m_iStep++;
 		}
@@ -207,14 +207,14 @@ public class Stage_Cour : Stage
 	{
 		if( strCutscene == "ACT_Chap5_Intro2")
 		{
-			StopCutscene( strCutscene, m_Level, false);
+			StopCutscene(strCutscene, Level, false);
 			WaitAndDo(2f, LaunchDialog0);
 		}
 		else
 		{
 			// Any cutscene other than the intro is treated as the incursion that ends at step 5.
 			m_iStep = 5;
-			StopCutscene( strCutscene, m_Level, true);
+			StopCutscene(strCutscene, Level, true);
 		}
 	}
 	

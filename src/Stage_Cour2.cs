@@ -241,7 +241,7 @@ public class Stage_Cour2 : Stage
 				break;
 		}
 		
-		StopCutscene( strCutscene, m_Level, bDest);
+		StopCutscene(strCutscene, Level, bDest);
 
 	}
 	

@@ -131,22 +131,22 @@ public class Stage_Cour3 : Stage
 	{
 		if( strCutscene == "ACT_Chap5_Epilogue")
 		{
-			StopCutscene( strCutscene, m_Level, false);
+			StopCutscene(strCutscene, Level, false);
 			// A 1 second pause before the end dialog, which also clears m_bWait to allow clicks.
 			WaitAndDo(1f, LaunchDialog0);
 		}
 		else if( strCutscene == "CUT_Chap5_Incursion6")
 		{
 			m_iStep = 10;
-			StopCutscene( strCutscene, m_Level, false);		
+			StopCutscene(strCutscene, Level, false);		
 		}
 		else if( strCutscene == "CUT_Generique")
 		{
 			m_Chapter.Next(false);
-			StopCutscene( strCutscene, m_Level, false);
+			StopCutscene(strCutscene, Level, false);
 		}
 		else
-			StopCutscene( strCutscene, m_Level, false);		
+			StopCutscene(strCutscene, Level, false);		
 	}
 	
     public override void OnInteractiveObjectClick( GameObject objClick)

@@ -28,13 +28,13 @@ public class Stage_Generique : Stage
         if( Input.GetMouseButtonDown(0))
         {	
             m_Chapter.Next(true);
-			StopCutscene(strCutscene, m_Level, true);
+			StopCutscene(strCutscene, Level, true);
         }
     }
 	protected override void OnCutsceneEnd( string strCutscene)
     {
            m_Chapter.Next(true);
-		StopCutscene(strCutscene, m_Level, true);
+		StopCutscene(strCutscene, Level, true);
     }
 
     protected override void OnLevelBegin()

@@ -1,6 +1,5 @@
 using UnityEngine;
 
-using CielaSpike;
 using System.Collections.Generic;
 
 /// <summary>
@@ -261,7 +260,7 @@ public class Stage_IleMoine : Stage {
 			if (iAnswer == 0) {
 				bWait = true;
             SoundManager.Instance.PlaySound("SFX_Chap4_Arsenal_Teleportation");
-				WaitAndDo(1f,m_Chapter.Next);
+				WaitAndDo(1f, delegate { m_Chapter.Next(); });
 			}
 		}
 		else {

@@ -102,7 +102,7 @@ public class UserInterface : StateGraphMB
     
     public void StateIntroEndPause()
     {
-    	animation[ m_strName + "_Intro" ].normalizedSpeed = m_fSpeed;
+    	animation[ m_strName + "_Intro" ].speed = m_fSpeed;
     }
     
    
@@ -132,7 +132,7 @@ public class UserInterface : StateGraphMB
     
     public void StateWaitEndPause()
     {
-    	animation[ m_strName + "_Wait" ].normalizedSpeed = m_fSpeed;
+    	animation[ m_strName + "_Wait" ].speed = m_fSpeed;
     }
 
     public void StateExtroBegin()
@@ -167,7 +167,7 @@ public class UserInterface : StateGraphMB
     
     public void StateExtroEndPause()
     {
-    	animation[ m_strName + "_Extro" ].normalizedSpeed = m_fSpeed;
+    	animation[ m_strName + "_Extro" ].speed = m_fSpeed;
     }
     
     public void Exit()
