@@ -85,6 +85,8 @@ public class FadeManager : Singleton<FadeManager>
 
     public void FadeOut()
     {
+        // A fade-in still running ends here, or its end would stop this fade-out too.
+        bFadeIn = false;
         bFadeOut = true;
         bFade = true;
 

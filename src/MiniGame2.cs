@@ -39,7 +39,8 @@ public class MiniGame2 : CompassMG
         // Pressing A ends the game at once.
         if (maxCapsToFinish == capsuleId || Input.GetKeyDown(KeyCode.A))
             isFinish = true;
-        // Runs once per StartGame: initialize is cleared right after the level is built.
+        // Runs once per board (StartGame and each won board set initialize): it is cleared right
+        // after the level is built.
         if (isStarted && initialize && !isFinish)
         {
             InitializeGameContent("Chap1");

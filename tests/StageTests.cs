@@ -1,0 +1,250 @@
+using System.Collections.Generic;
+using UnityEngine;
+using Xunit;
+
+public class StageTests : SessionTest
+{
+    [Fact]
+    public void TheRiddleViewerSaveLoadsChapter0AndPlaysItsStagesLevel()
+    {
+        GameSession session = StartRiddleViewer();
+        RunUntil(() => LevelOf(session)?.GetState()?.Name == "Play", 900);
+
+        Chapter chapter = ChapterOf(session);
+        Assert.IsType<Chapter0>(chapter);
+        Assert.IsType<Stage_RiddleViewer>(chapter.GetStage());
+        Assert.True(Singleton<ResManager>.Instance.IsLoaded("Chap0_RiddleViewer"));
+        Assert.Equal("Level", chapter.GetStage().GetState().Name);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void ChapterNextUnloadsTheStageAndPlaysTheNextOne()
+    {
+        // The "CutsceneViewer_Gazette" save: Chapter0's Stage_CV_Gazette, the one before Stage_RiddleViewer.
+        CutsceneViewer viewer = new GameObject("CutsceneViewer").AddComponent<CutsceneViewer>();
+        viewer.texBlack = new Texture2D(1, 1);
+        viewer.styleBTDev = new GUIStyle();
+        RegisterScenes();
+        Engine.Run(2);
+        ClickGUI(618f, 680f); // its Gazette button
+        GameSession session = Field<GameSession>(viewer, "gameSession");
+        RunUntil(() => LevelOf(session)?.GetState()?.Name == "Play", 900);
+        Chapter chapter = ChapterOf(session);
+        Level firstLevel = LevelOf(session);
+        Assert.IsType<Stage_CV_Gazette>(chapter.GetStage());
+
+        chapter.Next();
+        RunUntil(() => chapter.GetStage() is Stage_RiddleViewer && chapter.GetStage().GetState()?.Name == "Level", 900);
+
+        // The old level scene is gone, the new one plays, and the save has moved on to the new stage.
+        Assert.True(firstLevel == null);
+        Assert.Equal("Play", LevelOf(session).GetState().Name);
+        Assert.Equal(6, Singleton<SaveManager>.Instance.Stage);
+        Assert.Empty(Engine.Exceptions);
+    }
+}
+
+/// <summary>
+/// The scenes a game session loads, built with as little as the code looks up, and the session's parts.
+/// Faces, wheels and buttons are unit boxes seen by orthographic cameras: one unit is 80 pixels.
+/// </summary>
+public abstract class SessionTest : GameTest
+{
+    /// <summary>
+    /// The RiddleViewer boot object's one button launches a session on the "RiddleViewer" save.
+    /// </summary>
+    protected static GameSession StartRiddleViewer()
+    {
+        RiddleViewer viewer = new GameObject("RiddleViewer").AddComponent<RiddleViewer>();
+        viewer.texBlack = new Texture2D(1, 1);
+        viewer.styleBT = new GUIStyle();
+        RegisterScenes();
+        Engine.Run(2);
+        Engine.Click(new Vector2(640f, 400f));
+        return Field<GameSession>(viewer, "gameSession");
+    }
+
+    protected static Chapter ChapterOf(GameSession session)
+    {
+        return Field<List<Chapter>>(session, "m_lstChapter")[Field<int>(session, "m_iChapter")];
+    }
+
+    protected static Level LevelOf(GameSession session)
+    {
+        return Field<Level>(ChapterOf(session).GetStage(), "m_Level");
+    }
+
+    protected static void RegisterScenes()
+    {
+        Application.RegisterScene("ILoading", delegate
+        {
+            GameObject root = Obj("ILoading");
+            root.AddComponent<ILoading>().renderCamera = root.AddComponent<Camera>();
+        });
+        Application.RegisterScene("Compass", BuildCompass);
+        Application.RegisterScene("Gazette", BuildGazette);
+        Application.RegisterScene("IHelp", delegate
+        {
+            GameObject root = Obj("IHelp");
+            Clips(root, "IHelp_In", "IHelp_Out");
+            IHelp help = root.AddComponent<IHelp>();
+            help.m_aButtons = new IHelp_Button[5];
+            for (int i = 0; i < 5; i++)
+                help.m_aButtons[i] = Obj("Clue" + i, root.transform).AddComponent<IHelp_Button>();
+            help.outCollider = new Collider[] { Box("Out0", root.transform, 0f, 0f), Box("Out1", root.transform, 0f, 0f) };
+        });
+        Application.RegisterScene("IOptions", delegate
+        {
+            GameObject root = Obj("IOptions");
+            IOptions options = root.AddComponent<IOptions>();
+            options.quitBT = Obj("Quit", root.transform).AddComponent<IOptions_QuitBT>();
+            options.soundBT = Obj("Sound", root.transform).AddComponent<IOptions_SoundBT>();
+            options.outCollider = new Collider[0];
+        });
+        Application.RegisterScene("IDialog", delegate
+        {
+            IDialog dialog = Obj("IDialog").AddComponent<IDialog>();
+            dialog.arrayPattern = new GameObject[0];
+            dialog.arrayPnj = new GameObject[0];
+        });
+        Application.RegisterScene("ITuto", delegate { Obj("ITuto"); });
+        Application.RegisterScene("LevelCommon", delegate
+        {
+            GameObject root = Obj("LevelCommon");
+            GameObject fade = Obj("FadeLevel", root.transform);
+            Clips(fade, "FadeLevel_Intro", "FadeLevel_Extro");
+            fade.AddComponent<IFadeLevel>();
+            Obj("FadeCutscene", root.transform).AddComponent<IFadeCutscene>();
+        });
+        Application.RegisterScene("EmptyLevel", delegate
+        {
+            GameObject root = Obj("EmptyLevel");
+            Level level = root.AddComponent<Level>();
+            level.bLookAtGyro = false;
+            level.aInteractiveObjects = new GameObject[0];
+            level.usrCamera = Obj("Camera", root.transform).AddComponent<Camera>();
+            GameObject camLevel = Obj("CameraLevel", root.transform);
+            camLevel.AddComponent<Camera>();
+            level.m_cameraLevel = camLevel.AddComponent<CameraLevel>();
+        });
+    }
+
+    static void BuildGazette()
+    {
+        GameObject world = Obj("Gazette_World", Obj("Gazette").transform);
+        Gazette gazette = world.AddComponent<Gazette>();
+        gazette.aPages = new GazettePage[8];
+        for (int i = 0; i < 8; i++)
+        {
+            GameObject page = Obj("Page" + i, world.transform);
+            page.AddComponent<MeshRenderer>();
+            gazette.aPages[i] = page.AddComponent<GazettePage>();
+            gazette.aPages[i].Elements = new GazetteElement[0];
+        }
+        UIGazette ui = Obj("UIGazette", world.transform).AddComponent<UIGazette>();
+        ui.IngredientsText = ui.IngredientsTitle = new TextMesh[0];
+        ui.plane = Obj("Plane", ui.transform).transform;
+        ui.Article = Obj("Article", ui.transform).AddComponent<ArticleMB>();
+        gazette.IGazette = ui;
+        GazetteIngredientTable table = Obj("Ingredients", world.transform).AddComponent<GazetteIngredientTable>();
+        table.Ingredients = table.Ingredients2 = new GameObject[0];
+        gazette.IngredientTable = table;
+    }
+
+    // Free camera at the origin: face up (0, 3), docs (-4, 0), answer (4, 0), MG1 (0, -3), MG2 (0, -5).
+    // Each face camera looks at its own spot 100 units along x: the wheels around x = 100.
+    static void BuildCompass()
+    {
+        Transform root = Obj("Compass").transform;
+        GameObject body = Obj("Boussole", root);
+        Clips(body, "Boussole_Enter", "Boussole_Out", "Boussole_RewardUp", "Boussole_RewardDown", "EventReward", "EventReward2", "AnswerRight", "AnswerWrong");
+        Compass compass = body.AddComponent<Compass>();
+        compass.cameraUp = FaceCamera("CamUp", root, 100f);
+        compass.cameraDocs = FaceCamera("CamDocs", root, 200f);
+        compass.cameraAnswer = FaceCamera("CamAnswer", root, 300f);
+        compass.cameraMG1 = FaceCamera("CamMG1", root, 400f);
+        compass.cameraMG2 = FaceCamera("CamMG2", root, 500f);
+        GameObject freeCam = Obj("CamFree", Obj("FreePivot", root).transform, 0f, 0f, -10f);
+        Ortho(freeCam);
+        compass.cameraFree = freeCam.AddComponent<CompassFreeCamera>();
+        GameObject rewardPivot = Obj("CamRewardPivot", root, -500f);
+        Clips(rewardPivot, "CamRewardToUser");
+        compass.cameraRewards = Obj("CamReward", rewardPivot.transform).AddComponent<Camera>();
+        compass.colFaceUp = Box("FaceUp", root, 0f, 3f);
+        compass.colFaceDocs = Box("FaceDocs", root, -4f, 0f);
+        compass.colFaceAnswer = Box("FaceAnswer", root, 4f, 0f);
+        compass.colFaceMG1 = Box("FaceMG1", root, 0f, -3f);
+        compass.colFaceMG2 = Box("FaceMG2", root, 0f, -5f);
+        compass.onFaceUp = Obj("FaceUpOn", root);
+        compass.onFaceDocs = Obj("FaceDocsOn", root);
+        compass.onFaceAnswer = Obj("FaceAnswerOn", root);
+        compass.onFaceMG1 = Obj("FaceMG1On", root);
+        compass.onFaceMG2 = Obj("FaceMG2On", root);
+        for (int i = 0; i < 3; i++)
+            compass.aWheelUp[i] = Box("Wheel" + i, root, 99f + i, 0f).gameObject.AddComponent<CompassWheel>();
+        compass.aLightsUp = new GameObject[] { Obj("Light0", root), Obj("Light1", root), Obj("Light2", root) };
+        compass.goDocument = Obj("Document", root);
+        compass.goDocument.AddComponent<MeshRenderer>();
+        compass.docNumbers = Obj("DocNumbers", root).AddComponent<CCText>();
+        compass.aColliderDocsBT = new Collider[] { Box("DocPrev", root, 199f, 0f), Box("DocNext", root, 201f, 0f) };
+        compass.textFieldAnswer = Obj("AnswerField", root).AddComponent<CompassTextField>();
+        compass.game1 = Obj("MG1", root).AddComponent<WonGame>();
+        compass.game2 = Obj("MG2", root).AddComponent<WonGame>();
+        compass.dummyReward = Obj("DummyReward", root).transform;
+    }
+
+    static CompassCamera FaceCamera(string strName, Transform root, float x)
+    {
+        GameObject go = Obj(strName, root, x, 0f, -10f);
+        Clips(go, strName + "ToUser");
+        CompassCamera cam = go.AddComponent<CompassCamera>();
+        cam.unityCamera = Ortho(go);
+        return cam;
+    }
+
+    static Camera Ortho(GameObject go)
+    {
+        Camera cam = go.AddComponent<Camera>();
+        cam.orthographic = true;
+        cam.depth = 1f;
+        return cam;
+    }
+
+    static GameObject Obj(string strName, Transform parent = null, float x = 0f, float y = 0f, float z = 0f)
+    {
+        GameObject go = new GameObject(strName);
+        go.transform.parent = parent;
+        go.transform.localPosition = new Vector3(x, y, z);
+        return go;
+    }
+
+    static BoxCollider Box(string strName, Transform parent, float x, float y)
+    {
+        return Obj(strName, parent, x, y).AddComponent<BoxCollider>();
+    }
+
+    static void Clips(GameObject go, params string[] aNames)
+    {
+        Animation anim = go.AddComponent<Animation>();
+        foreach (string strName in aNames)
+            anim.AddClip(new AnimationClip { length = 0.5f }, strName);
+    }
+}
+
+/// <summary>
+/// The compass mini-games come with their own issue: this one keeps the level file it started on
+/// and is won when the test says so.
+/// </summary>
+internal class WonGame : CompassMG
+{
+    public string strDoc;
+    public bool bWon;
+
+    public override void Pause(bool bPause) { }
+    public override void SetEnable(bool bEnable) { }
+    public override void Reset() { strDoc = null; bWon = false; }
+    public override bool IsFinish() { return bWon; }
+    public override void StartGame(int id, string doc) { strDoc = doc; }
+    public override void EndGame() { }
+}
