@@ -200,6 +200,7 @@ public class LevelMG_GhettoGame : LevelMG
 
 			foreach(var petal in aPetal)
 			{
+				RemoveInteractiveObject(petal.RealCollider.gameObject);
 				AddInteractiveObject(petal.RealCollider.gameObject);
 			}
 		}

@@ -40,19 +40,19 @@ public static class LevelScene
 
     public static Camera PixelCamera(string strName, Transform parent)
     {
-        Camera cam = Child(strName, parent, Screen.width / 2, Screen.height / 2, -10).AddComponent<Camera>();
+        Camera cam = Child(strName, parent, Screen.width / 2, Screen.height / 2, -100).AddComponent<Camera>();
         cam.orthographic = true;
         cam.orthographicSize = Screen.height / 2;
         return cam;
     }
 
     /// <summary>
-    /// An 80 pixel box at a screen point.
+    /// An 80 pixel cube at a screen point.
     /// </summary>
     public static GameObject Box(string strName, Transform parent, float x, float y)
     {
         GameObject go = Child(strName, parent, x, y);
-        go.transform.localScale = new Vector3(80, 80, 1);
+        go.transform.localScale = new Vector3(80, 80, 80);
         go.AddComponent<BoxCollider>();
         return go;
     }
@@ -114,8 +114,8 @@ public class LevelTests : GameTest
         m_Level.bLookAtGyro = true;
         m_Level.bScroll = true;
         m_Level.v4ConstraintCamera = v4Constraint;
-        m_Level.posCamera1 = LevelScene.Child("Cam1", root, 640, 400, -10).transform;
-        m_Level.posCamera2 = LevelScene.Child("Cam2", root, -360, 400, -10).transform;
+        m_Level.posCamera1 = LevelScene.Child("Cam1", root, 640, 400, -100).transform;
+        m_Level.posCamera2 = LevelScene.Child("Cam2", root, -360, 400, -100).transform;
         m_Level.usrTargetCamera1 = LevelScene.Child("Target1", root, 640, 400).transform;
         m_Level.usrTargetCamera2 = LevelScene.Child("Target2", root, -360, 400).transform;
         m_Level.aInteractiveObjects = new[] { LevelScene.Interactive("Door", root, 640, 400) };
