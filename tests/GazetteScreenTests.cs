@@ -5,9 +5,9 @@ public class GazetteScreenTests : GameTest
 {
     /// <summary>
     /// The "Gazette" scene: nine pages flipped by clips, one locked article in the middle of page
-    /// 1, the next and previous corners, and the zoom screen.
+    /// 1, the next and previous corners, twenty ingredients and the zoom screen.
     /// </summary>
-    static void BuildGazette()
+    internal static void BuildGazette()
     {
         Transform root = new GameObject("Gazette").transform;
         GameObject world = LevelScene.Child("Gazette_World", root);
@@ -37,7 +37,9 @@ public class GazetteScreenTests : GameTest
         gazette.aPages[1].Elements = new GazetteElement[] { article };
 
         gazette.IngredientTable = LevelScene.Child("Ingredients", world.transform).AddComponent<GazetteIngredientTable>();
-        gazette.IngredientTable.Ingredients = gazette.IngredientTable.Ingredients2 = new GameObject[0];
+        gazette.IngredientTable.Ingredients = gazette.IngredientTable.Ingredients2 = new GameObject[20];
+        for (int i = 0; i < 20; i++)
+            gazette.IngredientTable.Ingredients[i] = LevelScene.Child("ING" + i, world.transform);
 
         GameObject ui = LevelScene.Child("UI", root);
         gazette.IGazette = ui.AddComponent<UIGazette>();
@@ -45,7 +47,8 @@ public class GazetteScreenTests : GameTest
         gazette.IGazette.usrCamera = LevelScene.Child("UICamera", ui.transform).AddComponent<Camera>();
         gazette.IGazette.plane = LevelScene.Child("Plane", ui.transform).transform;
         gazette.IGazette.Ingredients = new[] { LevelScene.Child("Ing0", ui.transform), LevelScene.Child("Ing1", ui.transform) };
-        gazette.IGazette.IngredientsText = gazette.IGazette.IngredientsTitle = new TextMesh[0];
+        gazette.IGazette.IngredientsText = new[] { LevelScene.Child("IngText", ui.transform).AddComponent<TextMesh>() };
+        gazette.IGazette.IngredientsTitle = new[] { LevelScene.Child("IngTitle", ui.transform).AddComponent<TextMesh>() };
         ArticleMB zoom = LevelScene.Child("Article", ui.transform).AddComponent<ArticleMB>();
         gazette.IGazette.Article = zoom;
         zoom.articleTXT = LevelScene.Child("Text", zoom.transform).AddComponent<CCText>();

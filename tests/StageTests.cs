@@ -83,7 +83,7 @@ public abstract class SessionTest : GameTest
             root.AddComponent<ILoading>().renderCamera = root.AddComponent<Camera>();
         });
         Application.RegisterScene("Compass", BuildCompass);
-        Application.RegisterScene("Gazette", BuildGazette);
+        Application.RegisterScene("Gazette", GazetteScreenTests.BuildGazette);
         Application.RegisterScene("IHelp", delegate
         {
             GameObject root = Obj("IHelp");
@@ -128,28 +128,6 @@ public abstract class SessionTest : GameTest
             camLevel.AddComponent<Camera>();
             level.m_cameraLevel = camLevel.AddComponent<CameraLevel>();
         });
-    }
-
-    static void BuildGazette()
-    {
-        GameObject world = Obj("Gazette_World", Obj("Gazette").transform);
-        Gazette gazette = world.AddComponent<Gazette>();
-        gazette.aPages = new GazettePage[8];
-        for (int i = 0; i < 8; i++)
-        {
-            GameObject page = Obj("Page" + i, world.transform);
-            page.AddComponent<MeshRenderer>();
-            gazette.aPages[i] = page.AddComponent<GazettePage>();
-            gazette.aPages[i].Elements = new GazetteElement[0];
-        }
-        UIGazette ui = Obj("UIGazette", world.transform).AddComponent<UIGazette>();
-        ui.IngredientsText = ui.IngredientsTitle = new TextMesh[0];
-        ui.plane = Obj("Plane", ui.transform).transform;
-        ui.Article = Obj("Article", ui.transform).AddComponent<ArticleMB>();
-        gazette.IGazette = ui;
-        GazetteIngredientTable table = Obj("Ingredients", world.transform).AddComponent<GazetteIngredientTable>();
-        table.Ingredients = table.Ingredients2 = new GameObject[0];
-        gazette.IngredientTable = table;
     }
 
     // Free camera at the origin: face up (0, 3), docs (-4, 0), answer (4, 0), MG1 (0, -3), MG2 (0, -5).

@@ -49,35 +49,7 @@ public class StoryTests : GameTest
             LoadBundle("Common");
             Singleton<TextManager>.Instance.Add("Common");
         }
-        Application.RegisterScene("Gazette", delegate
-        {
-            GameObject root = new GameObject("Gazette");
-            Gazette gazette = Child(root, "Gazette_World").AddComponent<Gazette>();
-            gazette.newPrefab = Child(root, "New");
-            gazette.aPages = new GazettePage[9];
-            for (int i = 0; i < 9; i++)
-            {
-                gazette.aPages[i] = Child(gazette.gameObject, "Page" + i).AddComponent<GazettePage>();
-                gazette.aPages[i].gameObject.AddComponent<MeshRenderer>();
-                gazette.aPages[i].Elements = new GazetteElement[0];
-            }
-            GazetteArticle article = Child(gazette.aPages[1].gameObject, "ART_1_0").AddComponent<GazetteArticle>();
-            article.gameObject.AddComponent<MeshRenderer>();
-            article.isFree = false;
-            Child(article.gameObject, "new");
-            gazette.aPages[1].Elements = new GazetteElement[] { article };
-
-            gazette.IGazette = Child(root, "IGazette").AddComponent<UIGazette>();
-            gazette.IGazette.plane = Child(gazette.IGazette.gameObject, "Plane").transform;
-            gazette.IGazette.Article = Child(gazette.IGazette.gameObject, "Article").AddComponent<ArticleMB>();
-            gazette.IGazette.IngredientsText = new[] { Child(gazette.IGazette.gameObject, "Text").AddComponent<TextMesh>() };
-            gazette.IGazette.IngredientsTitle = new[] { Child(gazette.IGazette.gameObject, "Title").AddComponent<TextMesh>() };
-
-            gazette.IngredientTable = Child(root, "Ingredients").AddComponent<GazetteIngredientTable>();
-            gazette.IngredientTable.Ingredients = gazette.IngredientTable.Ingredients2 = new GameObject[20];
-            for (int i = 0; i < 20; i++)
-                gazette.IngredientTable.Ingredients[i] = Child(root, "ING" + i);
-        });
+        Application.RegisterScene("Gazette", GazetteScreenTests.BuildGazette);
         GazetteManager gazetteMng = Singleton<GazetteManager>.Instance;
         gazetteMng.LoadScene();
         RunUntil(gazetteMng.IsSceneLoaded);
