@@ -6,7 +6,6 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum WrapMode { Default = 0, Once = 1, Clamp = 1, Loop = 2, PingPong = 4, ClampForever = 8 }
     public enum PlayMode { StopSameLayer = 0, StopAll = 4 }
     public enum AnimationCullingType { AlwaysAnimate = 0, BasedOnRenderers = 1, BasedOnClipBounds = 2, BasedOnUserBounds = 3 }
 
@@ -15,8 +14,6 @@ namespace UnityEngine
         public string functionName { get; set; } = "";
         public float time { get; set; }
         public string stringParameter { get; set; } = "";
-        public int intParameter { get; set; }
-        public float floatParameter { get; set; }
     }
 
     public sealed class AnimationClip : Object
@@ -42,8 +39,6 @@ namespace UnityEngine
         public string name { get; set; }
         public AnimationClip clip { get; internal set; }
         public bool enabled { get => m_Enabled; set => m_Enabled = value; }
-        public float weight { get; set; }
-        public WrapMode wrapMode { get; set; }
         public float time { get; set; }
         public float speed { get; set; } = 1f;
         public int layer { get; set; }
@@ -52,7 +47,7 @@ namespace UnityEngine
         public float normalizedSpeed { get { float l = length; return l > 0 ? speed / l : 0f; } set => speed = value * length; }
         internal AnimationState Copy() => new AnimationState
         {
-            name = name, clip = clip, m_Enabled = m_Enabled, weight = weight, wrapMode = wrapMode,
+            name = name, clip = clip, m_Enabled = m_Enabled,
             time = time, speed = speed, layer = layer
         };
     }
@@ -71,7 +66,6 @@ namespace UnityEngine
             set { m_Clip = value; if (value != null && this[value.name] == null) AddClip(value, value.name); }
         }
         public bool playAutomatically { get; set; } = true;
-        public WrapMode wrapMode { get; set; }
         public AnimationCullingType cullingType { get; set; }
         public bool isPlaying => m_States.Any(s => s.m_Enabled);
 
@@ -111,18 +105,9 @@ namespace UnityEngine
             }
             foreach (AnimationState o in m_States)
                 if (!ReferenceEquals(o, s) && (mode == PlayMode.StopAll || o.layer == s.layer)) StopState(o);
-            Enable(s);
+            s.m_Enabled = true;
             return true;
         }
-        void Enable(AnimationState s)
-        {
-            WrapMode w = Wrap(s);
-            if (!s.m_Enabled && w == WrapMode.ClampForever && s.time >= s.length) s.time = 0f;
-            s.m_Enabled = true;
-            s.weight = 1f;
-        }
-        public void CrossFade(string animation) => Play(animation);
-        public void CrossFade(string animation, float fadeLength) => Play(animation);
         /// <summary>Plays it once every playing state has finished.</summary>
         public AnimationState PlayQueued(string animation)
         {
@@ -135,13 +120,7 @@ namespace UnityEngine
         public bool IsPlaying(string name) { AnimationState s = this[name]; return s != null && s.m_Enabled; }
         public void Stop() { foreach (AnimationState s in m_States) StopState(s); m_Queue.Clear(); }
         public void Stop(string name) { AnimationState s = this[name]; if (s != null) StopState(s); }
-        static void StopState(AnimationState s) { s.m_Enabled = false; s.time = 0f; s.weight = 0f; }
-
-        WrapMode Wrap(AnimationState s)
-        {
-            WrapMode w = s.wrapMode != WrapMode.Default ? s.wrapMode : wrapMode;
-            return w == WrapMode.Default ? WrapMode.Once : w;
-        }
+        static void StopState(AnimationState s) { s.m_Enabled = false; s.time = 0f; }
 
         // ---- the frame loop ----
         internal void Advance(float dt)
@@ -151,10 +130,9 @@ namespace UnityEngine
             {
                 if (!s.m_Enabled || !m_States.Contains(s)) continue;
                 float from = s.time, to = from + dt * s.speed, len = s.length;
-                WrapMode w = Wrap(s);
-                bool ends = (w == WrapMode.Once) && (s.speed > 0 ? to >= len : s.speed < 0 && to <= 0);
+                bool ends = s.speed > 0 ? to >= len : s.speed < 0 && to <= 0;
                 s.time = to;
-                if (s.speed > 0 && s.clip != null && !FireEvents(s, from, to, len, w, ends)) continue;
+                if (s.speed > 0 && s.clip != null && !FireEvents(s, from, to, ends)) continue;
                 if (!s.m_Enabled || s.time != to) continue; // an event changed it
                 if (ends) StopState(s);
             }
@@ -167,21 +145,15 @@ namespace UnityEngine
         }
 
         /// <summary>Fires the events with a time in [from, to) of the clip time (to included when the clip ends); false if an event changed the state.</summary>
-        bool FireEvents(AnimationState s, float from, float to, float len, WrapMode w, bool ends)
+        bool FireEvents(AnimationState s, float from, float to, bool ends)
         {
-            AnimationEvent[] evs = s.clip.events;
-            if (evs.Length == 0) return true;
-            bool cycles = (w == WrapMode.Loop || w == WrapMode.PingPong) && len > 0;
-            int k0 = cycles ? (int)Math.Floor(from / len) : 0, k1 = cycles ? (int)Math.Floor(to / len) : 0;
-            for (int k = k0; k <= k1 && k - k0 < 1000; k++)
-                foreach (AnimationEvent e in evs)
-                {
-                    float t = k * len + e.time;
-                    bool inside = t >= from && (t < to || (ends && t <= to));
-                    if (!inside) continue;
-                    Fire(e);
-                    if (m_Destroyed || !s.m_Enabled || s.time != to) return false;
-                }
+            foreach (AnimationEvent e in s.clip.events)
+            {
+                bool inside = e.time >= from && (e.time < to || (ends && e.time <= to));
+                if (!inside) continue;
+                Fire(e);
+                if (m_Destroyed || !s.m_Enabled || s.time != to) return false;
+            }
             return true;
         }
 
@@ -200,8 +172,6 @@ namespace UnityEngine
                 {
                     Type pt = ps[0].ParameterType;
                     object v = pt == typeof(string) ? e.stringParameter
-                        : pt == typeof(int) ? e.intParameter
-                        : pt == typeof(float) ? e.floatParameter
                         : pt == typeof(AnimationEvent) ? e
                         : (object)null;
                     args = new[] { v };

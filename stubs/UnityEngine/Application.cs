@@ -64,8 +64,7 @@ namespace UnityEngine
         {
             s_Scenes[name] = build;
         }
-        /// <summary>Built at the end of the frame (at once outside a frame); the old roots not kept by DontDestroyOnLoad go.</summary>
-        public static void LoadLevel(string name) => Request(name, false, true);
+        /// <summary>Built at the end of the frame (at once outside a frame).</summary>
         public static void LoadLevelAdditive(string name) => Request(name, true, true);
         /// <summary>Built at the start of the next frame, when the operation is done; null for a scene not registered.</summary>
         public static AsyncOperation LoadLevelAsync(string name) => Request(name, false, false);
@@ -97,7 +96,7 @@ namespace UnityEngine
             if (!p.Additive)
             {
                 foreach (GameObject go in GameObject.s_All.ToArray())
-                    if (!go.m_Destroyed && go.transform.parent == null && !go.m_DontDestroyOnLoad) Engine.DestroyNow(go);
+                    if (!go.m_Destroyed && go.transform.parent == null ) Engine.DestroyNow(go);
             }
             try { s_Scenes[p.Name](); }
             catch (Exception ex) { Engine.ReportException(ex); }

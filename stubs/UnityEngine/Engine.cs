@@ -252,7 +252,7 @@ namespace UnityEngine
             try
             {
                 object r = m.Invoke(mb, args.Length == 0 ? null : args);
-                if (r is IEnumerator e) mb.StartCoroutineInternal(e, m.Name);
+                if (r is IEnumerator e) mb.StartCoroutine(e);
             }
             catch (TargetInvocationException ex) { ReportException(ex.InnerException ?? ex); }
             catch (ArgumentException ex) { ReportException(ex); }

@@ -66,7 +66,6 @@ namespace UnityEngine
 
         public static Color color { get; set; } = Color.white;
         public static Color backgroundColor { get; set; } = Color.white;
-        public static Color contentColor { get; set; } = Color.white;
         public static int depth { get; set; }
         public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
 
@@ -76,7 +75,7 @@ namespace UnityEngine
         internal static void BeginOnGUI(MonoBehaviour mb)
         {
             matrix = Matrix4x4.identity;
-            color = backgroundColor = contentColor = Color.white;
+            color = backgroundColor = Color.white;
             depth = DepthOf(mb);
             s_Groups.Clear();
         }
@@ -84,7 +83,7 @@ namespace UnityEngine
         internal static void Reset()
         {
             s_Depths.Clear(); s_Groups.Clear(); s_ClickUsed = false;
-            matrix = Matrix4x4.identity; color = backgroundColor = contentColor = Color.white; depth = 0;
+            matrix = Matrix4x4.identity; color = backgroundColor = Color.white; depth = 0;
         }
 
         /// <summary>The mouse in the current GUI space: y flipped, GUI.matrix undone, open groups' offsets removed.</summary>

@@ -5,19 +5,9 @@ using System.Linq;
 
 namespace UnityEngine
 {
-    public enum TouchPhase { Began = 0, Moved = 1, Stationary = 2, Ended = 3, Canceled = 4 }
-
-    public struct Touch
-    {
-        public int fingerId { get; set; }
-        public Vector2 position { get; set; }
-        public TouchPhase phase { get; set; }
-    }
-
     public class Gyroscope
     {
         public bool enabled { get; set; }
-        public Quaternion attitude { get; set; } = Quaternion.identity;
         public Vector3 rotationRate { get; set; }
     }
 
@@ -34,9 +24,8 @@ namespace UnityEngine
     {
         // state set by the host/test, and the state seen by the current frame
         static readonly HashSet<KeyCode> s_Keys = new HashSet<KeyCode>(), s_FrameKeys = new HashSet<KeyCode>(),
-            s_KeysDown = new HashSet<KeyCode>(), s_KeysUp = new HashSet<KeyCode>();
+            s_KeysDown = new HashSet<KeyCode>();
         static readonly bool[] s_Buttons = new bool[3], s_FrameButtons = new bool[3], s_Down = new bool[3], s_Up = new bool[3];
-        static Touch[] s_Touches = new Touch[0];
         static string s_PendingString = "";
 
         /// <summary>Settable; origin bottom-left, in pixels.</summary>
@@ -50,7 +39,6 @@ namespace UnityEngine
         // ---- setters for the host and the tests ----
         public static void SetMouseButton(int button, bool down) { if (button >= 0 && button < 3) s_Buttons[button] = down; }
         public static void SetKey(KeyCode key, bool down) { if (down) s_Keys.Add(key); else s_Keys.Remove(key); }
-        public static void SetTouches(params Touch[] touches) { s_Touches = touches ?? new Touch[0]; }
         public static void SetInputString(string typed) { s_PendingString = typed ?? ""; }
 
         /// <summary>Called by Engine.Frame: the Down/Up edges hold during the first frame after a change.</summary>
@@ -62,18 +50,16 @@ namespace UnityEngine
                 s_Up[i] = !s_Buttons[i] && s_FrameButtons[i];
                 s_FrameButtons[i] = s_Buttons[i];
             }
-            s_KeysDown.Clear(); s_KeysUp.Clear();
+            s_KeysDown.Clear();
             foreach (KeyCode k in s_Keys) if (!s_FrameKeys.Contains(k)) s_KeysDown.Add(k);
-            foreach (KeyCode k in s_FrameKeys) if (!s_Keys.Contains(k)) s_KeysUp.Add(k);
             s_FrameKeys.Clear(); s_FrameKeys.UnionWith(s_Keys);
             inputString = s_PendingString; s_PendingString = "";
         }
 
         internal static void Reset()
         {
-            s_Keys.Clear(); s_FrameKeys.Clear(); s_KeysDown.Clear(); s_KeysUp.Clear();
+            s_Keys.Clear(); s_FrameKeys.Clear(); s_KeysDown.Clear();
             for (int i = 0; i < 3; i++) s_Buttons[i] = s_FrameButtons[i] = s_Down[i] = s_Up[i] = false;
-            s_Touches = new Touch[0];
             s_PendingString = ""; inputString = "";
             mousePosition = Vector3.zero;
             acceleration = new Vector3(0, 0, -1);
@@ -87,10 +73,5 @@ namespace UnityEngine
 
         public static bool GetKey(KeyCode key) => s_FrameKeys.Contains(key);
         public static bool GetKeyDown(KeyCode key) => s_KeysDown.Contains(key);
-        public static bool GetKeyUp(KeyCode key) => s_KeysUp.Contains(key);
-
-        public static Touch[] touches => (Touch[])s_Touches.Clone();
-        public static int touchCount => s_Touches.Length;
-        public static Touch GetTouch(int index) => s_Touches[index];
     }
 }

@@ -159,16 +159,6 @@ namespace UnityEngine
             return q.Normalized();
         }
 
-        public static Quaternion Slerp(Quaternion a, Quaternion b, float t)
-        {
-            t = Mathf.Clamp01(t);
-            float d = Dot(a, b);
-            if (d < 0) { b = new Quaternion(-b.x, -b.y, -b.z, -b.w); d = -d; }
-            if (d > 0.9995f) return Lerp(a, b, t);
-            double th = Math.Acos(Math.Min(d, 1f)), sn = Math.Sin(th);
-            float wa = (float)(Math.Sin((1 - t) * th) / sn), wb = (float)(Math.Sin(t * th) / sn);
-            return new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb).Normalized();
-        }
         public static Quaternion Lerp(Quaternion a, Quaternion b, float t)
         {
             t = Mathf.Clamp01(t);
@@ -372,9 +362,6 @@ namespace UnityEngine
     public static class Random
     {
         static System.Random s_Rng = new System.Random();
-        static int s_Seed;
-        /// <summary>Setting it restarts the sequence.</summary>
-        public static int seed { get => s_Seed; set { s_Seed = value; s_Rng = new System.Random(value); } }
         /// <summary>max excluded (min when max &lt;= min).</summary>
         public static int Range(int min, int max) => max <= min ? min : s_Rng.Next(min, max);
         /// <summary>max included.</summary>

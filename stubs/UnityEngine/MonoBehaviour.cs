@@ -17,7 +17,6 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal IEnumerator m_Root;
-        internal string m_MethodName;
         internal readonly Stack<IEnumerator> m_Stack = new Stack<IEnumerator>();
         internal object m_Wait;
         internal double m_WaitUntil;
@@ -65,22 +64,7 @@ namespace UnityEngine
         internal List<Coroutine> m_Coroutines = new List<Coroutine>();
 
         // ---- coroutines ----
-        public Coroutine StartCoroutine(IEnumerator routine) => StartCoroutineInternal(routine, null);
-        public Coroutine StartCoroutine(string methodName) => StartCoroutine(methodName, null);
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            MethodInfo m = Engine.FindMethod(GetType(), methodName, value == null ? 0 : 1) ?? Engine.FindMethod(GetType(), methodName, 1);
-            if (m == null || !typeof(IEnumerator).IsAssignableFrom(m.ReturnType))
-            {
-                Debug.LogError("Coroutine '" + methodName + "' couldn't be started!");
-                return null;
-            }
-            IEnumerator e;
-            try { e = (IEnumerator)m.Invoke(this, m.GetParameters().Length == 0 ? null : new[] { value }); }
-            catch (TargetInvocationException ex) { Engine.ReportException(ex.InnerException ?? ex); return null; }
-            return StartCoroutineInternal(e, methodName);
-        }
-        internal Coroutine StartCoroutineInternal(IEnumerator routine, string methodName)
+        public Coroutine StartCoroutine(IEnumerator routine)
         {
             if (routine == null) return null;
             if (m_GameObject == null || !m_GameObject.activeInHierarchy || m_Destroyed)
@@ -88,22 +72,12 @@ namespace UnityEngine
                 Debug.LogError("Coroutine couldn't be started because the game object '" + name + "' is inactive!");
                 return null;
             }
-            var c = new Coroutine { m_Root = routine, m_MethodName = methodName };
+            var c = new Coroutine { m_Root = routine };
             c.m_Stack.Push(routine);
             m_Coroutines.Add(c);
             c.Step();
             if (c.m_Done) m_Coroutines.Remove(c);
             return c;
-        }
-        public void StopCoroutine(string methodName)
-        {
-            foreach (Coroutine c in m_Coroutines.ToArray())
-                if (c.m_MethodName == methodName) Stop(c);
-        }
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine c in m_Coroutines.ToArray())
-                if (ReferenceEquals(c.m_Root, routine)) Stop(c);
         }
         public void StopAllCoroutines() { foreach (Coroutine c in m_Coroutines.ToArray()) Stop(c); }
         void Stop(Coroutine c) { c.m_Done = true; c.m_Stack.Clear(); m_Coroutines.Remove(c); }

@@ -47,12 +47,6 @@ namespace UnityEngine
             if (IsNull(obj)) return;
             Engine.DestroyNow(obj);
         }
-        public static void DontDestroyOnLoad(Object target)
-        {
-            GameObject go = target as GameObject ?? (target as Component)?.gameObject;
-            if (IsNull(go)) return;
-            go.transform.root.gameObject.m_DontDestroyOnLoad = true;
-        }
 
     }
 
@@ -61,7 +55,6 @@ namespace UnityEngine
         internal static readonly List<GameObject> s_All = new List<GameObject>();
         internal readonly List<Component> m_Components = new List<Component>();
         internal bool m_ActiveSelf = true;
-        internal bool m_DontDestroyOnLoad;
         Transform m_Transform;
 
         public GameObject() : this("New Game Object") { }
@@ -76,7 +69,6 @@ namespace UnityEngine
         public GameObject gameObject => this;
         public Transform transform => m_Transform;
         public int layer { get; set; }
-        public string tag { get; set; } = "Untagged";
 
         // ---- activation ----
         public bool activeSelf => m_ActiveSelf;
@@ -268,7 +260,7 @@ namespace UnityEngine
         static GameObject CopyTree(Transform src, Transform parent, Dictionary<Object, Object> map)
         {
             GameObject sgo = src.gameObject;
-            var go = new GameObject(sgo.name, false) { layer = sgo.layer, tag = sgo.tag };
+            var go = new GameObject(sgo.name, false) { layer = sgo.layer };
             go.m_ActiveSelf = sgo.m_ActiveSelf;
             map[sgo] = go;
             foreach (Component c in sgo.m_Components.ToArray())

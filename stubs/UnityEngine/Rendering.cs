@@ -25,8 +25,6 @@ namespace UnityEngine
         /// <summary>The target's size: the target texture's, else the screen's.</summary>
         internal Rect pixelRect => targetTexture != null ? new Rect(0, 0, targetTexture.width, targetTexture.height) : new Rect(0, 0, Screen.width, Screen.height);
 
-        /// <summary>The first enabled camera tagged MainCamera, else the first enabled camera.</summary>
-        public static Camera main => allCameras.FirstOrDefault(c => c.gameObject.tag == "MainCamera") ?? allCameras.FirstOrDefault();
         internal static Camera[] allCameras => Engine.s_Behaviours.OfType<Camera>().Where(c => !c.m_Destroyed && c.enabled && c.gameObject.activeInHierarchy).ToArray();
 
         public void Render() { }

@@ -106,7 +106,6 @@ namespace UnityEngine
         public Vector3 forward => rotation * Vector3.forward;
 
         // ---- moves ----
-        public void Translate(Vector3 t) { position += TransformDirection(t); }
         public void Rotate(Vector3 euler) { localRotation = m_LocalRotation * Quaternion.Euler(euler); }
         public void Rotate(float x, float y, float z) => Rotate(new Vector3(x, y, z));
         public void LookAt(Transform target) => LookAt(target.position);
@@ -117,7 +116,5 @@ namespace UnityEngine
         }
 
         // ---- conversions ----
-        public Vector3 TransformPoint(Vector3 p) => localToWorldMatrix.MultiplyPoint3x4(p);
-        public Vector3 TransformDirection(Vector3 d) => rotation * d;
     }
 }
