@@ -35,17 +35,9 @@ public class StateMBP : StateMB
 /// </summary>
 public class StateGraphMB : MonoBehaviour
 {
-    StateGraph m_Graph;
+    readonly StateGraph m_Graph = new StateGraph();
 
-    public StateGraph Graph
-    {
-        get
-        {
-            if (m_Graph == null)
-                m_Graph = new StateGraph();
-            return m_Graph;
-        }
-    }
+    public StateGraph Graph { get { return m_Graph; } }
 
     void Start()
     {
