@@ -211,7 +211,7 @@ public class LookAtGyro : MonoBehaviour {
 			// camera tracks the finger in absolute terms.
 			float X = (lastMousePosition.x - Input.mousePosition.x) / mRatio;
 			float Y = (lastMousePosition.y - Input.mousePosition.y) / mRatio;
-			if ((X > 0.1f || Y > 0.1f || X < -0.1f || Y < -0.1f) && !isGyroMoved)
+			if (X > 0.1f || Y > 0.1f || X < -0.1f || Y < -0.1f)
 			{
 				isGyroMoved = true;
 				hasMoved = true;

@@ -179,22 +179,30 @@ public class LevelTests : GameTest
     }
 
     [Fact]
-    public void ADragLooksAroundWithinTheConstraintIsNoClickAndGlidesBack()
+    public void ADragLooksAroundStepByStepWithinTheConstraintIsNoClickAndGlidesBack()
     {
         PlayLevel(new Vector4(20, 20, 20, 20));
         Transform cam = m_Level.usrCamera.transform;
         Input.mousePosition = new Vector3(640, 400);
         Input.SetMouseButton(0, true);
         Engine.Frame();
-        // 100 pixels of drag move the camera a unit: 3000 would move it 30, it is held within 20.
-        Input.mousePosition = new Vector3(-2360, 400);
-        Engine.Run(2);
-        Assert.Equal(660f, cam.position.x);
+        // 100 pixels of drag from the press move the camera a unit the other way, step after
+        // step, upward then to the left; 3000 pixels would move it 30, it is held within 20.
+        var steps = new[] { (640f, 700f, 640f, 397f), (640f, 1000f, 640f, 394f), (340f, 1000f, 643f, 394f), (-2360f, 1000f, 660f, 394f) };
+        foreach (var (mouseX, mouseY, camX, camY) in steps)
+        {
+            Input.mousePosition = new Vector3(mouseX, mouseY);
+            Engine.Frame();
+            Assert.Equal(new Vector2(camX, camY), new Vector2(cam.position.x, cam.position.y));
+        }
 
+        // Let go over the door where the press began: a drag is no click.
+        Input.mousePosition = new Vector3(640, 400);
+        Engine.Frame();
         Input.SetMouseButton(0, false);
         Engine.Frame();
         Assert.Empty(m_Stage.calls);
-        RunUntil(() => cam.position.x == 640f, 60);
+        RunUntil(() => cam.position.x == 640f && cam.position.y == 400f, 60);
         Assert.Empty(Engine.Exceptions);
     }
 }
