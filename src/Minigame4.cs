@@ -584,6 +584,9 @@ public class Minigame4 : CompassMG
             Singleton<SoundManager>.Instance.PlaySound("Interface_Cimetiere_MiniJeu", false, 0.75f, 0);
             GameObject go = GameObject.Find("Amp_" + (m_iCurrentID - 2));
             go.animation.Play("AmpouleOnToGreen");
+            m_currentElement = null;
+            m_iCurrentPath = 0;
+            m_bMouseDown = false;
             return;
         }
         // Dragging a path ?

@@ -225,7 +225,7 @@ public class CompassMiniGameTests : GameTest
     }
 
     /// <summary>
-    /// Holds the button from the first cell to the last, a frame a cell, then one more frame before letting go.
+    /// Holds the button from the first cell to the last, a frame a cell, and lets go in the next frame.
     /// </summary>
     void Drag(IEnumerable<Vector2> cells)
     {
@@ -235,7 +235,6 @@ public class CompassMiniGameTests : GameTest
             Input.mousePosition = At(pos.x, pos.y);
             Engine.Frame();
         }
-        Engine.Frame();
         Input.SetMouseButton(0, false);
         Engine.Frame();
     }
