@@ -13,6 +13,15 @@ public abstract class GameTest
 {
     protected GameTest()
     {
+        NewWorld();
+        Application.persistentDataPath = Directory.CreateTempSubdirectory("save").FullName;
+    }
+
+    /// <summary>
+    /// No objects, no managers; the save folder stays.
+    /// </summary>
+    protected static void NewWorld()
+    {
         Engine.Clear();
         foreach (Type type in typeof(Corto).Assembly.GetTypes())
         {
@@ -22,7 +31,6 @@ public abstract class GameTest
                     baseType.GetField("m_Instance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
             }
         }
-        Application.persistentDataPath = Directory.CreateTempSubdirectory("save").FullName;
     }
 
     /// <summary>

@@ -67,6 +67,19 @@ public static class LevelScene
         return go;
     }
 
+    /// <summary>
+    /// Two viewpoints 1000 pixels apart, the first in front of the camera, that it looks around from.
+    /// </summary>
+    public static void Viewpoints(LevelBase level, string strFirst, string strSecond)
+    {
+        Transform root = level.transform;
+        level.bLookAtGyro = true;
+        level.posCamera1 = Child(strFirst, root, 640, 400, -100).transform;
+        level.posCamera2 = Child(strSecond, root, -360, 400, -100).transform;
+        level.usrTargetCamera1 = Child("Target1", root, 640, 400).transform;
+        level.usrTargetCamera2 = Child("Target2", root, -360, 400).transform;
+    }
+
     public static Animation Clips(GameObject go, params string[] aNames)
     {
         Animation anim = go.animation ?? go.AddComponent<Animation>();
@@ -111,13 +124,9 @@ public class LevelTests : GameTest
         LoadBundle("Common");
         m_Level = LevelScene.Level<Level>("Level");
         Transform root = m_Level.transform;
-        m_Level.bLookAtGyro = true;
+        LevelScene.Viewpoints(m_Level, "Cam1", "Cam2");
         m_Level.bScroll = true;
         m_Level.v4ConstraintCamera = v4Constraint;
-        m_Level.posCamera1 = LevelScene.Child("Cam1", root, 640, 400, -100).transform;
-        m_Level.posCamera2 = LevelScene.Child("Cam2", root, -360, 400, -100).transform;
-        m_Level.usrTargetCamera1 = LevelScene.Child("Target1", root, 640, 400).transform;
-        m_Level.usrTargetCamera2 = LevelScene.Child("Target2", root, -360, 400).transform;
         m_Level.aInteractiveObjects = new[] { LevelScene.Interactive("Door", root, 640, 400) };
 
         Engine.Frame();

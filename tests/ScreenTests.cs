@@ -77,7 +77,7 @@ public static class ScreenScene
 
 public class ScreenTests : GameTest
 {
-    static void RegisterTitle()
+    internal static void RegisterTitle()
     {
         Application.RegisterScene("ITitle", delegate
         {

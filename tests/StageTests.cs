@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -41,6 +42,61 @@ public class StageTests : SessionTest
         Assert.True(firstLevel == null);
         Assert.Equal("Play", LevelOf(session).GetState().Name);
         Assert.Equal(6, Singleton<SaveManager>.Instance.Stage);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    /// <summary>
+    /// Chapter and stage index of each stage of chapters 1 to 5, as GameSession lists them.
+    /// </summary>
+    public static IEnumerable<object[]> StagesOfChapters1To5()
+    {
+        List<Chapter> chapters = Field<List<Chapter>>(new GameSession(), "m_lstChapter");
+        for (int iChapter = 1; iChapter < chapters.Count; iChapter++)
+            for (int iStage = 0; iStage < Field<List<Stage>>(chapters[iChapter], "m_lstStage").Count; iStage++)
+                yield return new object[] { iChapter, iStage };
+    }
+
+    [Theory]
+    [MemberData(nameof(StagesOfChapters1To5))]
+    public void ContinuingASaveAtAStageOfChapters1To5PlaysItsLevel(int iChapter, int iStage)
+    {
+        // The player's save, written as the game writes it, at the start of that stage.
+        new GameObject("Driver").AddComponent<StoryDriver>();
+        StoryTests.LoadGazette();
+        Singleton<SaveManager>.Instance.Save(iStage, iChapter, 0, null);
+        NewWorld();
+
+        Stage stage = Field<List<Stage>>(Field<List<Chapter>>(new GameSession(), "m_lstChapter")[iChapter], "m_lstStage")[iStage];
+        string strLevel = Field<string>(stage, "m_strLevel");
+        string strLevelMG = Field<string>(stage, "m_strLevelMG");
+        RegisterScenes();
+        ScreenTests.RegisterTitle();
+        // The stages take up to thirteen interactive objects by their index in the level, and
+        // some of them the second viewpoint.
+        Application.RegisterScene(strLevel, delegate
+        {
+            Level level = LevelScene.Level<Level>(strLevel);
+            LevelScene.Viewpoints(level, "Camera01", "Camera02");
+            level.aInteractiveObjects = Enumerable.Range(0, 13).Select(i => LevelScene.Interactive("Object" + i, level.transform, 100 * i, 100)).ToArray();
+        });
+        if (strLevelMG != null)
+            Application.RegisterScene(strLevelMG, delegate { LevelScene.Level<LevelMG>(strLevelMG); });
+        foreach (string strCutscene in Field<string[]>(stage, "m_aCutscene"))
+            StoryTests.RegisterCutscene(strCutscene, null, delegate { });
+
+        // Continue on the title.
+        Corto corto = StartCorto();
+        RunUntil(() => corto.GetState()?.Name == "Menu");
+        Engine.Click(new Vector2(640, 400));
+        RunUntil(() => corto.GetState().Name == "Game");
+        GameSession session = Field<GameSession>(corto, "gameSession");
+        if (stage is Stage_Generique)
+            RunUntil(() => corto.GetState().Name == "Menu" && session.IsStopped(), 1800);
+        else
+        {
+            RunUntil(() => LevelOf(session)?.GetState()?.Name == "Play", 1800);
+            Assert.IsType(stage.GetType(), ChapterOf(session).GetStage());
+        }
         Assert.Empty(Engine.Exceptions);
     }
 }

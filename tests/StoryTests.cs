@@ -90,7 +90,7 @@ public class StoryTests : GameTest
     /// Registers a cutscene scene: one camera and, with a message, a one-second clip that pauses
     /// the end and sends the message half way.
     /// </summary>
-    static void RegisterCutscene(string strName, string strMessage, System.Action<GameObject> built)
+    internal static void RegisterCutscene(string strName, string strMessage, System.Action<GameObject> built)
     {
         Application.RegisterScene(strName, delegate
         {
