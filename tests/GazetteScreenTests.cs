@@ -1,3 +1,4 @@
+using System.Linq;
 using UnityEngine;
 using Xunit;
 
@@ -5,7 +6,7 @@ public class GazetteScreenTests : GameTest
 {
     /// <summary>
     /// The "Gazette" scene: nine pages flipped by clips, one locked article in the middle of page
-    /// 1, the next and previous corners, twenty ingredients and the zoom screen.
+    /// 1 and eight on page 2, the next and previous corners, twenty ingredients and the zoom screen.
     /// </summary>
     internal static void BuildGazette()
     {
@@ -27,14 +28,9 @@ public class GazetteScreenTests : GameTest
             gazette.aPages[i].Name = page.name;
             gazette.aPages[i].Elements = new GazetteElement[0];
         }
-        GameObject art = LevelScene.Child("ART_1_0", gazette.aPages[1].transform, 640, 400);
-        art.transform.localScale = new Vector3(200, 200, 1);
-        art.AddComponent<MeshRenderer>();
-        LevelScene.Child("new", art.transform);
-        GazetteArticle article = art.AddComponent<GazetteArticle>();
-        article.isFree = false;
-        article.m_Gazette = gazette;
-        gazette.aPages[1].Elements = new GazetteElement[] { article };
+        gazette.aPages[1].Elements = new GazetteElement[] { Article(gazette, 1, 0) };
+        // San Erasmo's Password reward unlocks article 7 of page 2.
+        gazette.aPages[2].Elements = Enumerable.Range(0, 8).Select(i => Article(gazette, 2, i)).ToArray();
 
         gazette.IngredientTable = LevelScene.Child("Ingredients", world.transform).AddComponent<GazetteIngredientTable>();
         gazette.IngredientTable.Ingredients = gazette.IngredientTable.Ingredients2 = new GameObject[20];
@@ -57,6 +53,18 @@ public class GazetteScreenTests : GameTest
         zoom.titleTXT.gameObject.AddComponent<MeshRenderer>();
         zoom.articleBKG = LevelScene.Child("TextBKG", zoom.transform);
         zoom.titleBKG = LevelScene.Child("TitleBKG", zoom.transform);
+    }
+
+    static GazetteElement Article(Gazette gazette, int iPage, int iArticle)
+    {
+        GameObject art = LevelScene.Child("ART_" + iPage + "_" + iArticle, gazette.aPages[iPage].transform, 640, 400);
+        art.transform.localScale = new Vector3(200, 200, 1);
+        art.AddComponent<MeshRenderer>();
+        LevelScene.Child("new", art.transform);
+        GazetteArticle article = art.AddComponent<GazetteArticle>();
+        article.isFree = false;
+        article.m_Gazette = gazette;
+        return article;
     }
 
     static string State(Gazette gazette)

@@ -60,13 +60,97 @@ public class StageTests : SessionTest
     [MemberData(nameof(StagesOfChapters1To5))]
     public void ContinuingASaveAtAStageOfChapters1To5PlaysItsLevel(int iChapter, int iStage)
     {
-        // The player's save, written as the game writes it, at the start of that stage.
+        Stage stage = StageOf(new GameSession(), iChapter, iStage);
+        Corto corto = Continue(iChapter, iStage, 0);
+        GameSession session = Field<GameSession>(corto, "gameSession");
+        if (stage is Stage_Generique)
+            RunUntil(() => corto.GetState().Name == "Menu" && session.IsStopped(), 1800);
+        else
+        {
+            RunUntil(() => LevelOf(session)?.GetState()?.Name == "Play", 1800);
+            Assert.IsType(stage.GetType(), ChapterOf(session).GetStage());
+        }
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void TheRiddlesThatStagesStartEndInTheRewardTheyWaitForAndThePasswordMovesSanErasmoOn()
+    {
+        // Each group whose reward moves a stage's story on, and the name its OnGetObject waits for.
+        foreach ((int iChapter, string strGroup, string strObject) in new[] {
+            (1, "MeetGozzi", "direction"), (2, "Canot4", "direction"), (2, "Password", "Password_Reward"),
+            (2, "SanErasmo", "direction"), (2, "Restaurant", "direction"), (3, "Canot", "direction"),
+            (3, "Pharmacie", "direction"), (4, "Canot2", "direction"), (5, "Canot3", "direction"),
+            (5, "Maison", "direction"), (5, "Monture", "direction") })
+        {
+            // The chapter's riddles as the stage that starts the group loads them.
+            NewWorld();
+            LoadBundle("Chap" + iChapter);
+            Stage stage = Field<List<Stage>>(Field<List<Chapter>>(new GameSession(), "m_lstChapter")[iChapter], "m_lstStage")
+                .Single(s => Field<string[]>(s, "m_aRiddle").Contains(strGroup));
+            bool bFull = false;
+            foreach (string strRiddle in Field<string[]>(stage, "m_aRiddle"))
+            {
+                Singleton<RiddleManager>.Instance.Load(strRiddle, bFull);
+                bFull = true;
+            }
+
+            // A riddle for each difficulty, each ending in a reward; the compass calls back with
+            // "direction" for the top of a reward and with the item's name for its bottom.
+            Riddle[] aRiddles = Field<Dictionary<int, Riddle>>(Singleton<RiddleManager>.Instance, "aRiddleGroups").Values.Where(r => r.Name == strGroup).ToArray();
+            Assert.True(aRiddles.Select(r => r.Difficulty).SequenceEqual(new[] { EDifficultyType.PROFANE, EDifficultyType.INITIE }), strGroup);
+            foreach (Riddle riddle in aRiddles)
+            {
+                Reward reward = riddle.PhaseList[riddle.PhaseList.Count - 1] as Reward;
+                Assert.True(reward?.PhaseType == EPhaseType.REWARD, strGroup + " ends in no reward");
+                List<string> lstNames = new List<string>();
+                if (reward.RewardType != ERiddleRewardType.RIDDLE_REWARD_TOP)
+                    lstNames.Add(reward.ItemName);
+                if (reward.RewardType != ERiddleRewardType.RIDDLE_REWARD_BOTTOM)
+                    lstNames.Add("direction");
+                Assert.Equal(strObject, string.Join(" ", lstNames));
+            }
+        }
+
+        // San Erasmo continued at step 10, where the level starts the Password riddle.
+        Corto corto = Continue(2, 1, 10);
+        GameSession session = Field<GameSession>(corto, "gameSession");
+        RunUntil(() => LevelOf(session)?.GetState()?.Name == "Play" && !Field<bool>(Singleton<HUDManager>.Instance, "m_bIntro"), 1800);
+        ClickGUI(198f, 38f); // the HUD's compass
+        Compass compass = session.GetCompass();
+        RunUntil(() => compass.GetState()?.Name == "Free");
+
+        // The top face's wheels on 231: the item comes out of the compass's bottom.
+        Engine.Click(new Vector2(640f, 640f));
+        RunUntil(() => compass.cameraUp.IsPlaying() && Field<CompassFace>(compass, "mFace")?.GetState()?.Name == "Playing");
+        foreach ((float x, int iTurns) in new[] { (560f, 2), (640f, 3), (720f, 1) })
+            for (int i = 0; i < iTurns; i++)
+                Engine.Click(new Vector2(x, 400f));
+        RunUntil(() => compass.GetState().Name == "Rewards");
+        Assert.Equal("Password_Reward", compass.dummyReward.GetChild(0).name);
+
+        RunUntil(() => ChapterOf(session).GetStage().GetState().Name == "Level");
+        Assert.Equal(20, Singleton<SaveManager>.Instance.StageStep);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    static Stage StageOf(GameSession session, int iChapter, int iStage)
+    {
+        return Field<List<Stage>>(Field<List<Chapter>>(session, "m_lstChapter")[iChapter], "m_lstStage")[iStage];
+    }
+
+    /// <summary>
+    /// The player's save, written as the game writes it, at that step of that stage; Corto's Continue on
+    /// the title launches the session.
+    /// </summary>
+    static Corto Continue(int iChapter, int iStage, int iStep)
+    {
         new GameObject("Driver").AddComponent<StoryDriver>();
         StoryTests.LoadGazette();
-        Singleton<SaveManager>.Instance.Save(iStage, iChapter, 0, null);
+        Singleton<SaveManager>.Instance.Save(iStage, iChapter, iStep, null);
         NewWorld();
 
-        Stage stage = Field<List<Stage>>(Field<List<Chapter>>(new GameSession(), "m_lstChapter")[iChapter], "m_lstStage")[iStage];
+        Stage stage = StageOf(new GameSession(), iChapter, iStage);
         string strLevel = Field<string>(stage, "m_strLevel");
         string strLevelMG = Field<string>(stage, "m_strLevelMG");
         RegisterScenes();
@@ -84,20 +168,11 @@ public class StageTests : SessionTest
         foreach (string strCutscene in Field<string[]>(stage, "m_aCutscene"))
             StoryTests.RegisterCutscene(strCutscene, null, delegate { });
 
-        // Continue on the title.
         Corto corto = StartCorto();
         RunUntil(() => corto.GetState()?.Name == "Menu");
         Engine.Click(new Vector2(640, 400));
         RunUntil(() => corto.GetState().Name == "Game");
-        GameSession session = Field<GameSession>(corto, "gameSession");
-        if (stage is Stage_Generique)
-            RunUntil(() => corto.GetState().Name == "Menu" && session.IsStopped(), 1800);
-        else
-        {
-            RunUntil(() => LevelOf(session)?.GetState()?.Name == "Play", 1800);
-            Assert.IsType(stage.GetType(), ChapterOf(session).GetStage());
-        }
-        Assert.Empty(Engine.Exceptions);
+        return corto;
     }
 }
 

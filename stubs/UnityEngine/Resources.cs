@@ -64,7 +64,8 @@ namespace UnityEngine
 
     /// <summary>
     /// Resources.Load(path) reads &lt;Root&gt;/&lt;path&gt;.&lt;ext&gt;: .txt .xml .bytes .json .csv give a TextAsset,
-    /// .png .jpg .jpeg a Texture2D (size from a PNG header, else 1x1), .wav .ogg .mp3 an AudioClip, .ttf .otf a Font; nothing found gives null.
+    /// .png .jpg .jpeg a Texture2D (size from a PNG header, else 1x1), .wav .ogg .mp3 an AudioClip, .ttf .otf a Font,
+    /// .prefab a blank GameObject named after the file (an asset, in no scene); nothing found gives null.
     /// </summary>
     public static class Resources
     {
@@ -106,6 +107,7 @@ namespace UnityEngine
             if (ImageExt.Contains(ext)) return type.IsAssignableFrom(typeof(Texture2D));
             if (AudioExt.Contains(ext)) return type.IsAssignableFrom(typeof(AudioClip));
             if (FontExt.Contains(ext)) return type.IsAssignableFrom(typeof(Font));
+            if (ext == ".prefab") return type.IsAssignableFrom(typeof(GameObject));
             return false;
         }
 
@@ -119,6 +121,7 @@ namespace UnityEngine
             if (ImageExt.Contains(ext)) { PngSize(data, out int w, out int h); return new Texture2D(w, h) { name = name }; }
             if (AudioExt.Contains(ext)) return new AudioClip { name = name, length = ext == ".wav" ? WavLength(data) : 1f };
             if (FontExt.Contains(ext)) return new Font(name);
+            if (ext == ".prefab") { GameObject prefab = new GameObject(name); GameObject.s_All.Remove(prefab); return prefab; }
             return null;
         }
 
