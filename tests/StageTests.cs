@@ -60,7 +60,7 @@ public class StageTests : SessionTest
     [MemberData(nameof(StagesOfChapters1To5))]
     public void ContinuingASaveAtAStageOfChapters1To5PlaysItsLevel(int iChapter, int iStage)
     {
-        Stage stage = StageOf(new GameSession(), iChapter, iStage);
+        Stage stage = StagesOf(iChapter)[iStage];
         Corto corto = Continue(iChapter, iStage, 0);
         GameSession session = Field<GameSession>(corto, "gameSession");
         if (stage is Stage_Generique)
@@ -86,8 +86,7 @@ public class StageTests : SessionTest
             // The chapter's riddles as the stage that starts the group loads them.
             NewWorld();
             LoadBundle("Chap" + iChapter);
-            Stage stage = Field<List<Stage>>(Field<List<Chapter>>(new GameSession(), "m_lstChapter")[iChapter], "m_lstStage")
-                .Single(s => Field<string[]>(s, "m_aRiddle").Contains(strGroup));
+            Stage stage = StagesOf(iChapter).Single(s => Field<string[]>(s, "m_aRiddle").Contains(strGroup));
             bool bFull = false;
             foreach (string strRiddle in Field<string[]>(stage, "m_aRiddle"))
             {
@@ -134,9 +133,9 @@ public class StageTests : SessionTest
         Assert.Empty(Engine.Exceptions);
     }
 
-    static Stage StageOf(GameSession session, int iChapter, int iStage)
+    static List<Stage> StagesOf(int iChapter)
     {
-        return Field<List<Stage>>(Field<List<Chapter>>(session, "m_lstChapter")[iChapter], "m_lstStage")[iStage];
+        return Field<List<Stage>>(Field<List<Chapter>>(new GameSession(), "m_lstChapter")[iChapter], "m_lstStage");
     }
 
     /// <summary>
@@ -150,7 +149,7 @@ public class StageTests : SessionTest
         Singleton<SaveManager>.Instance.Save(iStage, iChapter, iStep, null);
         NewWorld();
 
-        Stage stage = StageOf(new GameSession(), iChapter, iStage);
+        Stage stage = StagesOf(iChapter)[iStage];
         string strLevel = Field<string>(stage, "m_strLevel");
         string strLevelMG = Field<string>(stage, "m_strLevelMG");
         RegisterScenes();
