@@ -199,6 +199,10 @@ public class LevelMiniGameTests : GameTest
     public void IleMoineOpensTheBellOnTheThreePortraitsOfItsAnswer()
     {
         Riddle("Chap4", "Ile_Moine", 421);
+        Singleton<TextManager>.Instance.Load();
+        Singleton<TextManager>.Instance.Add("Chap4");
+        Singleton<PopupManager>.Instance.Load();
+        new GameObject("Driver").AddComponent<StoryDriver>();
         new GameObject("ITuto");
         Singleton<TutoManager>.Instance.Load();
         LevelMG_IleMoine mg = LevelScene.Level<LevelMG_IleMoine>("ClocheGame");
@@ -220,6 +224,11 @@ public class LevelMiniGameTests : GameTest
         mg.Initialize(0);
         Launch(mg);
         Assert.True(mg.gearsObject.activeSelf);
+        // The gears' first showing starts the bell's tutorial; the player closes its popup.
+        Assert.True(Singleton<TutoManager>.Instance.IsStarted());
+        Engine.Run(40);
+        Engine.Click(new Vector2(100, 700));
+        RunUntil(() => !Singleton<TutoManager>.Instance.IsStarted());
 
         System.Action<GameObject, int> press = delegate (GameObject button, int iTimes)
         {

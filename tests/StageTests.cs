@@ -133,6 +133,51 @@ public class StageTests : SessionTest
         Assert.Empty(Engine.Exceptions);
     }
 
+    [Fact]
+    public void TheHintTutorialsAreInTheirChaptersAndTheGolemsHoldsTheCompassUntilItsPopupIsClosed()
+    {
+        // Each tutorial a stage or mini-game starts, as the chapter's load gives it to TutoManager.
+        foreach ((int iChapter, string strTuto) in new[] { (1, "Corvo"), (3, "PuzzleGolem"), (4, "Cloche_I"), (4, "Cloche_P"), (5, "TheriaqueTUTO") })
+        {
+            NewWorld();
+            LoadBundle("Chap" + iChapter);
+            Singleton<TextManager>.Instance.Load();
+            Singleton<TextManager>.Instance.Add("Chap" + iChapter);
+            new GameObject("ITuto");
+            Singleton<TutoManager>.Instance.Load();
+            Tutorial tutorial = Field<List<Tutorial>>(Singleton<TutoManager>.Instance, "m_lstTutorials").Single(t => t.Name == strTuto);
+            Assert.NotEmpty(Singleton<TextManager>.Instance.GetText("TUTO_" + strTuto, "Dictionary", tutorial.ChapterName));
+        }
+
+        // The pharmacy continued at step 4: the golem's dialog starts its riddle and its tutorial.
+        Corto corto = Continue(3, StagesOf(3).FindIndex(s => s is Stage_Pharmacie), 4);
+        GameSession session = Field<GameSession>(corto, "gameSession");
+        RunUntil(() => LevelOf(session)?.GetState()?.Name == "Play" && !Field<bool>(Singleton<HUDManager>.Instance, "m_bIntro"), 1800);
+        GameObject golem = LevelOf(session).GetInteractiveObject(12);
+        golem.name = "PharD_Golem";
+        Engine.Click(golem.transform.position);
+        TutoManager tutoMng = Singleton<TutoManager>.Instance;
+        RunUntil(tutoMng.IsStarted);
+        Engine.Frame();
+        Popup popup = Assert.Single(Field<List<Popup>>(Singleton<PopupManager>.Instance, "m_lstPopups"));
+        Assert.Equal("TUTO_PuzzleGolem", popup.Name);
+        Assert.Equal(Singleton<TextManager>.Instance.GetText("TUTO_PuzzleGolem", "Dictionary", "Chap3"), Field<GUIContent>(popup, "textContent").text);
+
+        // In its first second the compass button is refused and the popup stays; a click after it closes it.
+        Engine.Run(15);
+        ClickGUI(198f, 38f);
+        Engine.Run(10);
+        Assert.Equal("Level", ChapterOf(session).GetStage().GetState().Name);
+        Assert.True(tutoMng.IsStarted());
+        Assert.Single(Field<List<Popup>>(Singleton<PopupManager>.Instance, "m_lstPopups"));
+        Engine.Run(20);
+        Engine.Click(new Vector2(640f, 400f));
+        RunUntil(() => !tutoMng.IsStarted());
+        ClickGUI(198f, 38f);
+        RunUntil(() => session.GetCompass().GetState().Name == "Free");
+        Assert.Empty(Engine.Exceptions);
+    }
+
     static List<Stage> StagesOf(int iChapter)
     {
         return Field<List<Stage>>(Field<List<Chapter>>(new GameSession(), "m_lstChapter")[iChapter], "m_lstStage");
