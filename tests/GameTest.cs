@@ -66,6 +66,18 @@ public abstract class GameTest
         Assert.True(Singleton<ResManager>.Instance.IsLoaded(strBundle));
     }
 
+    /// <summary>
+    /// A loaded chapter's texts and tutorials, as the chapter hands them on, with popups ready.
+    /// </summary>
+    protected static void LoadTutorials(string strChap)
+    {
+        Singleton<TextManager>.Instance.Load();
+        Singleton<TextManager>.Instance.Add(strChap);
+        Singleton<PopupManager>.Instance.Load();
+        new GameObject("ITuto");
+        Singleton<TutoManager>.Instance.Load();
+    }
+
     protected static T Field<T>(object obj, string strName)
     {
         for (Type type = obj.GetType(); type != null; type = type.BaseType)

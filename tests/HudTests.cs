@@ -90,10 +90,7 @@ public class HudTests : GameTest
 
         // The tutorial's first step waits for the gazette button.
         LoadBundle("Chap1");
-        Singleton<TextManager>.Instance.Add("Chap1");
-        Singleton<PopupManager>.Instance.Load();
-        new GameObject("ITuto");
-        Singleton<TutoManager>.Instance.Load();
+        LoadTutorials("Chap1");
         Singleton<TutoManager>.Instance.Start("Ingredient");
         Engine.Run(40);
         stage.calls.Clear();

@@ -199,12 +199,8 @@ public class LevelMiniGameTests : GameTest
     public void IleMoineOpensTheBellOnTheThreePortraitsOfItsAnswer()
     {
         Riddle("Chap4", "Ile_Moine", 421);
-        Singleton<TextManager>.Instance.Load();
-        Singleton<TextManager>.Instance.Add("Chap4");
-        Singleton<PopupManager>.Instance.Load();
+        LoadTutorials("Chap4");
         new GameObject("Driver").AddComponent<StoryDriver>();
-        new GameObject("ITuto");
-        Singleton<TutoManager>.Instance.Load();
         LevelMG_IleMoine mg = LevelScene.Level<LevelMG_IleMoine>("ClocheGame");
         LevelScene.Clips(mg.gameObject, "Loupiotelight_On1", "Loupiotelight_On2", "Loupiotelight_On3", "ClocheGame_Open",
             "ClocheGame_Open2", "ClocheGame_On", "ClocheGame_TextOn", "ClocheGame_TextOff", "Pictures_Right_01",

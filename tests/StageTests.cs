@@ -141,10 +141,7 @@ public class StageTests : SessionTest
         {
             NewWorld();
             LoadBundle("Chap" + iChapter);
-            Singleton<TextManager>.Instance.Load();
-            Singleton<TextManager>.Instance.Add("Chap" + iChapter);
-            new GameObject("ITuto");
-            Singleton<TutoManager>.Instance.Load();
+            LoadTutorials("Chap" + iChapter);
             Tutorial tutorial = Field<List<Tutorial>>(Singleton<TutoManager>.Instance, "m_lstTutorials").Single(t => t.Name == strTuto);
             Assert.NotEmpty(Singleton<TextManager>.Instance.GetText("TUTO_" + strTuto, "Dictionary", tutorial.ChapterName));
         }
