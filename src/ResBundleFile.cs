@@ -119,8 +119,13 @@ public class ResBundleFile : ResBundle
             XmlDocument xmlDoc = new XmlDocument();
             // Load only one file per frame so that the player don't feel the UI freeze
             TextAsset xmlAsset = (TextAsset)Resources.Load(m_aLoadingFile[m_iLoadingID].Replace("$LANG$", Singleton<LangManager>.Instance.GetLang()));
-            // Resources.Load returns null when no asset exists at the path, so a missing file
-            // throws here and the index does not advance.
+            // Resources.Load returns null when no asset exists at the path: the file is skipped,
+            // so GetXML finds no document of that name.
+            if (xmlAsset == null)
+            {
+                m_iLoadingID++;
+                return;
+            }
             string strXML = xmlAsset.text;
 
             // LoadXml throws on malformed text, which stops this step before the key is added.

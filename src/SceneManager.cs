@@ -42,7 +42,8 @@ public class SceneManager : Singleton<SceneManager>
             if (async != null && async.isDone && SceneRoot != null)
             {
                 m_bLoad = false;
-                mScenes.Add(SceneRoot.name, SceneRoot);
+                // A name loaded again takes its new root.
+                mScenes[SceneRoot.name] = SceneRoot;
 
                 // The finished order is removed only here, so the head of the queue is always the
                 // scene currently loading.

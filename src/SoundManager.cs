@@ -167,6 +167,10 @@ public class SoundManager : Singleton<SoundManager>
 				{
 					a.volume = 0f;
 				}
+				else
+				{
+					a.volume = 1f;
+				}
 
 				a.loop = Loop;
 				a.clip = ResManager.Instance.GetSound(strName);
@@ -205,10 +209,11 @@ public class SoundManager : Singleton<SoundManager>
         foreach (var a in m_AudioSources)
         {
             // Only the first source playing that clip is stopped or faded; other copies keep
-            // playing.
+            // playing. An idle source that still holds the clip is cleared on the way.
             if (a.clip != null && a.clip.name == strName)
             {
-                if (fadeTime > 0f && a.isPlaying)
+                bool bPlaying = a.isPlaying;
+                if (fadeTime > 0f && bPlaying)
                 {
                     RemoveFade(a);
                     // A fade with stopAfter clears and stops the source once the volume reaches 0.
@@ -220,7 +225,8 @@ public class SoundManager : Singleton<SoundManager>
                     a.loop = false;
                     a.Stop();
                 }
-                return;
+                if (bPlaying)
+                    return;
             }
         }
     }
@@ -240,7 +246,9 @@ public class SoundManager : Singleton<SoundManager>
                 {
                     a.volume = fVolume;
                 }
-                return;
+                // An idle source that still holds the clip does not end the search.
+                if (a.isPlaying)
+                    return;
             }
         }
     }
@@ -340,8 +348,7 @@ public class SoundManager : Singleton<SoundManager>
             fade.Update();
         }
 
-		// Only one finished callback entry is removed per frame; the rest are removed on later
-		// frames.
+		// Every entry that has finished this frame is removed, so each callback runs once.
 		SoundCallBack soundCallBackToRemove = null;
 		foreach (var ownSound in m_lstSoundCallBack)
 		{
@@ -354,7 +361,7 @@ public class SoundManager : Singleton<SoundManager>
 
 		if(soundCallBackToRemove != null)
 		{
-			m_lstSoundCallBack.Remove(soundCallBackToRemove);
+			m_lstSoundCallBack.RemoveAll(ownSound => ownSound.IsFinish());
 		}
     }
 

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -36,6 +37,29 @@ public class ManagerTests : GameTest
     }
 
     [Fact]
+    public void ABundleSkipsAnXmlFileThatIsMissingAndLoadsTheRest()
+    {
+        string strRoot = Resources.Root;
+        try
+        {
+            Resources.Root = Directory.CreateTempSubdirectory("res").FullName;
+            Directory.CreateDirectory(Resources.Root + "/Test/Standard/Tables");
+            File.WriteAllText(Resources.Root + "/Test/Standard/Tables/XML.txt", "Test/Missing\nTest/Doc\n");
+            File.WriteAllText(Resources.Root + "/Test/Standard/Tables/Sound.txt", "Test/Click\n");
+            File.WriteAllText(Resources.Root + "/Test/Doc.xml", "<doc/>");
+            File.WriteAllBytes(Resources.Root + "/Test/Click.wav", new byte[0]);
+            LoadBundle("Test");
+            Assert.Null(Singleton<ResManager>.Instance.GetXML("Missing"));
+            Assert.Equal("doc", Singleton<ResManager>.Instance.GetXML("Doc").DocumentElement.Name);
+            Assert.NotNull(Singleton<ResManager>.Instance.GetSound("Click"));
+        }
+        finally
+        {
+            Resources.Root = strRoot;
+        }
+    }
+
+    [Fact]
     public void TextManagerGivesTheLanguagesTextWithItsLineBreaks()
     {
         TextManager textMng = Singleton<TextManager>.Instance;
@@ -62,6 +86,16 @@ public class ManagerTests : GameTest
         Assert.True(scnMng.IsSceneLoaded("TestRoom"));
         Assert.NotNull(GameObject.Find("TestRoom"));
 
+        // Its root gone without an unload, the scene loads again.
+        Object.DestroyImmediate(GameObject.Find("TestRoom"));
+        scnMng.LoadScene("TestRoom");
+        for (int i = 0; i < 10 && scnMng.IsLoading(); i++)
+        {
+            scnMng.Update();
+            Engine.Frame();
+        }
+        Assert.False(scnMng.IsLoading());
+
         scnMng.UnloadScene("TestRoom");
         Assert.Null(GameObject.Find("TestRoom"));
     }
@@ -76,6 +110,15 @@ public class ManagerTests : GameTest
         soundMng.StopSound("Interface_Validation");
         Assert.False(soundMng.IsSoundPlaying("Interface_Validation"));
 
+        // Of two copies, the first has ended and keeps its clip: the one still playing stops.
+        Singleton<ResManager>.Instance.GetSound("Interface_Validation").length = 1f;
+        soundMng.PlaySound("Interface_Validation");
+        Engine.Run(15);
+        soundMng.PlaySound("Interface_Validation");
+        Engine.Run(17);
+        soundMng.StopSound("Interface_Validation");
+        Assert.False(soundMng.IsSoundPlaying("Interface_Validation"));
+
         soundMng.MuteAllImmediate(true);
         Assert.Equal(0f, AudioListener.volume);
         soundMng.PlaySound("Interface_Validation", true);
@@ -84,6 +127,27 @@ public class ManagerTests : GameTest
         soundMng.PlaySound("Interface_Validation", true);
         Engine.Run(30);
         Assert.True(soundMng.IsSoundPlaying("Interface_Validation"));
+    }
+
+    [Fact]
+    public void DelayedSoundsPlayAudibleAndCallBackOnceEach()
+    {
+        LoadBundle("Common");
+        SoundManager soundMng = Singleton<SoundManager>.Instance;
+        ScreenHost.Make(soundMng.Update);
+        AudioSource[] aSources = GameObject.Find("SoundManager").GetComponents<AudioSource>();
+        // A sound faded out leaves its source at volume 0.
+        soundMng.PlaySound("Interface_Tic");
+        soundMng.StopSound("Interface_Tic", 0.1f);
+        Engine.Run(10);
+        Assert.Equal(0f, aSources[0].volume);
+
+        List<string> ends = new List<string>();
+        soundMng.PlaySoundDelayed("Interface_Validation", false, 0f, ends.Add);
+        soundMng.PlaySoundDelayed("Interface_Validation", false, 0f, ends.Add);
+        Assert.Equal(1f, aSources[0].volume);
+        Engine.Run(30);
+        Assert.Equal(new[] { "Interface_Validation", "Interface_Validation" }, ends);
     }
 
     [Fact]
