@@ -36,7 +36,7 @@ public class CameraLevel : MonoBehaviour
 		// if set, is applied to that frozen image.
 		if(mLevel != null && mLevel.IsInPause() && renderTexture != null)
 		{
-			renderTexture.DiscardContents();
+			src.DiscardContents();
 			if(mMaterial != null)
 				Graphics.Blit(renderTexture, dest, mMaterial);
 			else 

@@ -13,7 +13,7 @@ public abstract class CompassFace:StateGraph
 	private Texture texZoomOut;
 	
 	private State ZoomIn;
-	private State Playing;
+	protected State Playing;
 	private State ZoomOut;
 	private State Waiting;
 	private GameObject onObject;
@@ -166,7 +166,7 @@ public abstract class CompassFace:StateGraph
 	
 	private void StateWaitingEndPause()
 	{
-		// Resuming re-enables the collider even for a face that was waiting while locked.
-		mCollider.enabled=true;
+		// A face that waits locked stays unclickable on resume.
+		mCollider.enabled=bCollider;
 	}
 }

@@ -22,8 +22,9 @@ public class CompassFaceAnswer:CompassFace
 	
 	public override void Pause(bool bPause)
 	{
-		// The text field is hidden during pause so it takes no input.
-		SetEnable(!bPause);
+		// The text field is hidden during pause so it takes no input, and shown again on resume
+		// only while the face is playing.
+		SetEnable(!bPause && GetState() == Playing);
 		base.Pause(bPause);
 	}
 	

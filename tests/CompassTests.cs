@@ -44,6 +44,13 @@ public class CompassTests : SessionTest
         Assert.True(compass.aLightsUp[0].activeSelf);
         Assert.True(compass.colFaceAnswer.enabled);
         Engine.Click(new Vector2(960f, 400f));
+        // Paused and resumed while the face zooms in, the field takes no typing before it plays.
+        Assert.Equal("ZoomIn", Face(compass).GetState().Name);
+        ChapterOf(m_Session).GetStage().Pause(true);
+        ChapterOf(m_Session).GetStage().Pause(false);
+        Input.SetInputString("ROME");
+        Engine.Frame();
+        Assert.Equal("", compass.textFieldAnswer.GetValue());
         RunUntil(() => Face(compass)?.GetState()?.Name == "Playing");
 
         Input.SetInputString("PARIS\n");
