@@ -1,5 +1,6 @@
 using UnityEngine;
 using System;
+using System.Globalization;
 
 /// <summary>
 /// Puzzle device driven by a state graph: Intro plays the enter animation, Free lets the player
@@ -589,7 +590,7 @@ public class Compass:StateGraphMB
 	public void PlaySound(string strParam)
 	{
 		string[] paramSplit=strParam.Split(new char[]{':'});
-		Singleton<SoundManager>.Instance.PlaySound(paramSplit[0],bool.Parse(paramSplit[1]),float.Parse(paramSplit[2]),float.Parse(paramSplit[3]));
+		Singleton<SoundManager>.Instance.PlaySound(paramSplit[0],bool.Parse(paramSplit[1]),float.Parse(paramSplit[2], CultureInfo.InvariantCulture),float.Parse(paramSplit[3], CultureInfo.InvariantCulture));
 	}
 	#endregion
 	#region Tuto Methods

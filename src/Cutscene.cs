@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Xml.Serialization;
+using System.Globalization;
 
 [System.Serializable]
 public class Cutscene : MonoBehaviour {
@@ -67,7 +68,7 @@ public class Cutscene : MonoBehaviour {
 	/// Skip and play buttons are square, one twelfth of screen height; on a 720 pixel screen that
 	/// is 60 pixels.
 	/// </summary>
-	float m_fButtonWidth = Screen.height/12;
+	float m_fButtonWidth;
 	public bool isDevMode = true;
 
 
@@ -77,6 +78,7 @@ public class Cutscene : MonoBehaviour {
 	/// switches, pauses and sounds by frame number.
 	/// </summary>
 	void Start(){
+		m_fButtonWidth = Screen.height/12;
 		m_SG = new StateGraph();
 		SIntro = new State(m_SG, "Intro", StateIntroBegin, StateIntroUpdate, StateIntroEnd, StateIntroGUI);
 		SPlay = new State(m_SG,"Play", StatePlayBegin, StatePlayUpdate, StatePlayEnd, StatePlayGUI);
@@ -448,10 +450,10 @@ public class Cutscene : MonoBehaviour {
 		AudioClip ac = GetSound(split[0]);
 		if(ac != null){
 			Singleton<SoundManager>.Instance.PlaySound(
-				ac,bool.Parse(split[1]),float.Parse(split[2]));
+				ac,bool.Parse(split[1]),float.Parse(split[2], CultureInfo.InvariantCulture));
 		}else{
 			Singleton<SoundManager>.Instance.PlaySound(
-				split[0],bool.Parse(split[1]),float.Parse(split[2]));
+				split[0],bool.Parse(split[1]),float.Parse(split[2], CultureInfo.InvariantCulture));
 		}
 	}
 
@@ -471,7 +473,7 @@ public class Cutscene : MonoBehaviour {
 			return;
 		}
 		string[] split = strParam.Split(':');
-		Singleton<SoundManager>.Instance.StopSound(split[0],float.Parse(split[1]));	
+		Singleton<SoundManager>.Instance.StopSound(split[0],float.Parse(split[1], CultureInfo.InvariantCulture));	
 	}
 	#endregion
 

@@ -1,4 +1,5 @@
 using System.Xml;
+using System.Globalization;
 
 public abstract class DialogStep
 {
@@ -51,12 +52,12 @@ public abstract class DialogStep
 		// Expected format is name:bool:float:float, four fields separated by colons; fewer fields
 		// throw.
 		string[] aParams = m_strPlaySound.Split(':');
-		Singleton<SoundManager>.Instance.PlaySound(aParams[0], bool.Parse(aParams[1]), float.Parse(aParams[2]), float.Parse(aParams[3]));
+		Singleton<SoundManager>.Instance.PlaySound(aParams[0], bool.Parse(aParams[1]), float.Parse(aParams[2], CultureInfo.InvariantCulture), float.Parse(aParams[3], CultureInfo.InvariantCulture));
 	}
 	
 	public void StopSound()
 	{
 		string[] aParams = m_strStopSound.Split(':');
-		Singleton<SoundManager>.Instance.StopSound(aParams[0], float.Parse(aParams[1]));
+		Singleton<SoundManager>.Instance.StopSound(aParams[0], float.Parse(aParams[1], CultureInfo.InvariantCulture));
 	}
 }

@@ -1,5 +1,6 @@
 using UnityEngine;
 using System.Xml;
+using System.Globalization;
 
 public class DialogWait : DialogStep
 {
@@ -8,8 +9,9 @@ public class DialogWait : DialogStep
 	
 	public DialogWait(XmlNode node, Dialog dialog) : base (node, dialog)
 	{
-		// Time in seconds, parsed with the current culture; the step always moves forward by one.
-		m_fTimeToWait = float.Parse(node.Attributes["time"].InnerText);
+		// Time in seconds, written with a dot whatever the player's culture; the step always moves
+		// forward by one.
+		m_fTimeToWait = float.Parse(node.Attributes["time"].InnerText, CultureInfo.InvariantCulture);
 	}
 	
 	public override void Play(CallBackCutscene cb)

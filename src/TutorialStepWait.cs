@@ -1,4 +1,5 @@
 using System.Xml;
+using System.Globalization;
 using UnityEngine;
 
 public class TutorialStepWait : TutorialStep
@@ -13,7 +14,7 @@ public class TutorialStepWait : TutorialStep
 	public TutorialStepWait(XmlNode n, Tutorial t) : base(t) 
 	{
         bBKG = bool.Parse(n.Attributes["bkg"].InnerText);
-        m_fWaitTime = float.Parse(n.Attributes["time"].InnerText);
+        m_fWaitTime = float.Parse(n.Attributes["time"].InnerText, CultureInfo.InvariantCulture);
 	}
 
     public override void Start()

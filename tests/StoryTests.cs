@@ -1,4 +1,7 @@
 using System.Collections.Generic;
+using System.Globalization;
+using System.Linq;
+using System.Xml;
 using UnityEngine;
 using Xunit;
 
@@ -165,6 +168,46 @@ public class StoryTests : GameTest
         Assert.Equal(new[] { "CUT_Chap1_Cut2" }, ended);
         RunUntil(() => root == null, 10);
         Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void DialogAndCutsceneTimesAndVolumesReadAlikeWhateverTheCulture()
+    {
+        CultureInfo culture = CultureInfo.CurrentCulture;
+        try
+        {
+            CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+            LoadBundle("Common");
+            ScreenHost.Make(Singleton<SoundManager>.Instance.Update);
+            AudioSource[] aSources = GameObject.Find("SoundManager").GetComponents<AudioSource>();
+
+            // A dialog's half-second wait that starts a sound at half volume.
+            XmlDocument doc = new XmlDocument();
+            doc.LoadXml("<wait time=\"0.5\" playSound=\"Interface_Tic:true:0.5:0\"/>");
+            DialogWait wait = new DialogWait(doc.DocumentElement, null);
+            wait.Play(null);
+            Assert.Equal(0.5f, aSources.Single(a => a.isPlaying).volume);
+            Engine.Run(20);
+            wait.Update();
+            Assert.True(wait.IsFinished());
+
+            // A cutscene's sound events: at half volume, then stopped over half a second.
+            GameObject root = new GameObject("CUT_Sounds");
+            root.AddComponent<Animation>();
+            Cutscene cutscene = root.AddComponent<Cutscene>();
+            cutscene.isDevMode = false;
+            cutscene.ArrayCamera = new[] { root.AddComponent<Camera>() };
+            cutscene.PlaySound("Interface_Validation:true:0.5");
+            Assert.Equal(0.5f, aSources.Single(a => a.isPlaying && a.clip.name == "Interface_Validation").volume);
+            cutscene.StopSound("Interface_Validation:0.5");
+            Engine.Run(20);
+            Assert.False(Singleton<SoundManager>.Instance.IsSoundPlaying("Interface_Validation"));
+            Assert.Empty(Engine.Exceptions);
+        }
+        finally
+        {
+            CultureInfo.CurrentCulture = culture;
+        }
     }
 
     [Fact]
