@@ -217,7 +217,7 @@ public class Gazette : StateGraphMB
 	{
 		// The texture may have been unloaded by an earlier page change, so it is reloaded here.
 		if(!aPages[m_iCurrentPage].IsTextureLoaded())
-			aPages[m_iCurrentPage].Load();
+			aPages[m_iCurrentPage].LoadTexture();
 		
 		aPages[m_iCurrentPage].SetActive(true);
 	}
@@ -337,9 +337,17 @@ public class Gazette : StateGraphMB
 			}
 			else
 			{
-				// With neither clip, the pose is snapped to the start of "<wanted>To<wanted+1>"
-				// and nothing plays, so the next update goes straight to Wait.
-				gameObject.SampleAnimation(animation[m_iWantedPage.ToString() + "To" + (m_iWantedPage+1).ToString()].clip, 0.0f);
+				// With neither clip, the pose is snapped to the start of "<wanted>To<wanted+1>", or
+				// for the last page to the end of "<wanted-1>To<wanted>", and nothing plays, so the
+				// next update goes straight to Wait.
+				AnimationState stateWanted = animation[m_iWantedPage.ToString() + "To" + (m_iWantedPage+1).ToString()];
+				if(stateWanted != null)
+					gameObject.SampleAnimation(stateWanted.clip, 0.0f);
+				else
+				{
+					stateWanted = animation[(m_iWantedPage-1).ToString() + "To" + m_iWantedPage.ToString()];
+					gameObject.SampleAnimation(stateWanted.clip, stateWanted.length);
+				}
 				return;
 			}
 		}

@@ -20,8 +20,7 @@ public class GazettePage : MonoBehaviour
 
     void Start()
     {
-        // The texture the page starts with serves as the "unloaded" marker that IsTextureLoaded
-        // and UnloadTexture compare against and restore.
+        // The texture the page starts with is what UnloadTexture restores.
         m_resetTexture = renderer.material.mainTexture;
     }
 
@@ -72,9 +71,8 @@ public class GazettePage : MonoBehaviour
 
     public bool IsTextureLoaded()
     {
-        // Before LoadTexture runs, m_Texture is null while m_resetTexture is set, so this reads
-        // true. Only after UnloadTexture has run does the comparison mean "not loaded".
-        return m_Texture != m_resetTexture;
+        // Null before LoadTexture has run and again after UnloadTexture.
+        return m_Texture != null;
     }
 
     public void Pause(bool bPause)

@@ -5,7 +5,8 @@ using Xunit;
 public class GazetteScreenTests : GameTest
 {
     /// <summary>
-    /// The "Gazette" scene: nine pages flipped by clips, one locked article in the middle of page
+    /// The "Gazette" scene: nine pages, each flipped to the next by a clip and showing the
+    /// scene's texture until its own is loaded, one locked article in the middle of page
     /// 1 and eight on page 2, the next and previous corners, twenty ingredients and the zoom screen.
     /// </summary>
     internal static void BuildGazette()
@@ -13,7 +14,9 @@ public class GazetteScreenTests : GameTest
         Transform root = new GameObject("Gazette").transform;
         GameObject world = LevelScene.Child("Gazette_World", root);
         Gazette gazette = world.AddComponent<Gazette>();
-        world.AddComponent<Animation>().AddClip(new AnimationClip { length = 0.5f }, "0To1");
+        world.AddComponent<Animation>();
+        for (int i = 0; i < 8; i++)
+            world.animation.AddClip(new AnimationClip { length = 0.5f }, i + "To" + (i + 1));
         gazette.renderCamera = LevelScene.PixelCamera("Camera", world.transform);
         gazette.colNext = LevelScene.Box("Next", world.transform, 1200, 400).GetComponent<BoxCollider>();
         gazette.colPrev = LevelScene.Box("Prev", world.transform, 80, 400).GetComponent<BoxCollider>();
@@ -23,7 +26,7 @@ public class GazetteScreenTests : GameTest
         for (int i = 0; i < 9; i++)
         {
             GameObject page = LevelScene.Child("Page" + i, world.transform);
-            page.AddComponent<MeshRenderer>();
+            page.AddComponent<MeshRenderer>().material.mainTexture = new Texture2D(1, 1);
             gazette.aPages[i] = page.AddComponent<GazettePage>();
             gazette.aPages[i].Name = page.name;
             gazette.aPages[i].Elements = new GazetteElement[0];
@@ -85,12 +88,14 @@ public class GazetteScreenTests : GameTest
         gazetteMng.Load("Chap1");
         Gazette gazette = GameObject.Find("Gazette").GetComponentsInChildren<Gazette>(true)[0];
         Assert.False(gazette.gameObject.activeSelf);
+        Assert.False(gazette.aPages[0].IsTextureLoaded());
 
         gazetteMng.StartGazette(0);
         Assert.Equal("Wait 0", State(gazette));
         Engine.Click(new Vector2(1200, 400));
         Assert.Equal("ChangePage 0", State(gazette));
         RunUntil(() => State(gazette) == "Wait 1");
+        Assert.False(gazette.aPages[0].IsTextureLoaded());
 
         // Locked, the article does not open.
         Engine.Click(new Vector2(640, 400));
@@ -111,6 +116,10 @@ public class GazetteScreenTests : GameTest
         ClickGUI(640 - 96 + 32, 800 - 70 + 32);
         Assert.Equal(-1f, gazette.animation["0To1"].speed);
         RunUntil(() => State(gazette) == "Wait 0");
+
+        // End goes to the last page, which no clip joins to the first: the pose is the end of 7To8.
+        ClickGUI(640 + 32 + 32, 800 - 70 + 32);
+        RunUntil(() => State(gazette) == "Wait 8");
 
         gazetteMng.StopGazette();
         Assert.Equal("Stopped", State(gazette));
