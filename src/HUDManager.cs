@@ -177,10 +177,12 @@ public class HUDManager : Singleton<HUDManager>
 
     public void Start(bool bIntro = true)
     {
-        if (m_bActive)
+        // A bar still sliding out is brought back.
+        if (m_bActive && !m_bExtro)
             return;
 
         m_bActive = true;
+        m_bExtro = false;
 
         if (bIntro)
         {
@@ -307,14 +309,15 @@ public class HUDManager : Singleton<HUDManager>
     }
 
     /// <summary>
-    /// 1 = compass, 2 = gazette, 4 = back; other values only restart the timer. Flags are not
-    /// cleared, so several may pulse at once.
+    /// 1 = compass, 2 = gazette, 4 = back; other values only restart the timer. The sizes and
+    /// center are shared, so the button focused last is the only one that pulses.
     /// </summary>
     public void SetButtonFocus(int buttonNumber){
         switch (buttonNumber)
         {
             case 1:
                 scaleCompass = true;
+                scaleGazette = scaleBack = false;
                 maxHeightValue = compassRect.height*scaleValue;
                 maxWidthValue = compassRect.width * scaleValue;
                 minHeightValue = compassRect.height;
@@ -323,6 +326,7 @@ public class HUDManager : Singleton<HUDManager>
                 break;
             case 2:
                 scaleGazette = true;
+                scaleCompass = scaleBack = false;
                 maxHeightValue = gazetteRect.height * scaleValue;
                 maxWidthValue = gazetteRect.width * scaleValue;
                 minHeightValue = gazetteRect.height;
@@ -331,6 +335,7 @@ public class HUDManager : Singleton<HUDManager>
                 break;
             case 4:
                 scaleBack = true;
+                scaleCompass = scaleGazette = false;
                 maxHeightValue = backRect.height * scaleValue;
                 maxWidthValue = backRect.width * scaleValue;
                 minHeightValue = backRect.height;
@@ -484,11 +489,9 @@ public class HUDManager : Singleton<HUDManager>
                 //display touch button
                     Texture tmpTex = mCompassActive ? texCompass : texCompassOff;
                     GUI.color = mCompassActive ? mEnableColor : mDisableColor;
-                    if (GUI.Button(compassRect, tmpTex, new GUIStyle()) && mCompassActive && !m_bLock && TutoManager.Instance.DoAction("HUD_Compass") && !m_bExtro && !m_bIntro)
+                    // A click on one button while the other pulses is ignored, and the groups still close.
+                    if (GUI.Button(compassRect, tmpTex, new GUIStyle()) && mCompassActive && !m_bLock && TutoManager.Instance.DoAction("HUD_Compass") && !m_bExtro && !m_bIntro && !scaleGazette)
                     {
-                        if (scaleGazette)
-                            return;
-
                         if (scaleCompass)
                             scaleCompass = false;
 
@@ -498,11 +501,8 @@ public class HUDManager : Singleton<HUDManager>
 
                     tmpTex = mGazetteActive ? texGazette : texGazetteOff;
                     GUI.color = mGazetteActive ? mEnableColor : mDisableColor;
-                    if (GUI.Button(gazetteRect, tmpTex, new GUIStyle()) && mGazetteActive && !m_bLock && TutoManager.Instance.DoAction("HUD_Gazette") && !m_bExtro && !m_bIntro)
+                    if (GUI.Button(gazetteRect, tmpTex, new GUIStyle()) && mGazetteActive && !m_bLock && TutoManager.Instance.DoAction("HUD_Gazette") && !m_bExtro && !m_bIntro && !scaleCompass)
                     {
-                        if (scaleCompass)
-                            return;
-
                         if (scaleGazette)
                             scaleGazette = false;
 
@@ -534,8 +534,9 @@ public class HUDManager : Singleton<HUDManager>
         {
             GUI.BeginGroup(new Rect(225, 90, 130, 50), texVignetteBKG);//main group
             // The timer only runs while the alert is drawn, so it pauses during an extro for
-            // ingredients.
-            newTimer -= Time.deltaTime;
+            // ingredients; it counts once a frame, on the repaint event.
+            if (Event.current.type == EventType.Repaint)
+                newTimer -= Time.deltaTime;
             GUI.color = new Color(1, 0.3764f, 0);
             GUI.Label(new Rect((isNewArticle ? 20 : 5), 0, 100f, 50f), "+1", style);
             GUI.color = Color.white;

@@ -8,7 +8,7 @@ public class IOptions_SoundBT : MonoBehaviour
 	
 	// loading && initialisation
 	// ===========================================================================
-	void Start()
+	void Awake()
 	{
 		mText = gameObject.GetComponent<CCText>();
 		

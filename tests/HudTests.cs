@@ -88,6 +88,16 @@ public class HudTests : GameTest
         Assert.Equal(new[] { "Compass", "Gazette", "Help" }, stage.calls);
         Assert.Equal(1, iBack);
 
+        // Focused in turn, the gazette pulses and the compass waits for it, then stays in its place.
+        stage.calls.Clear();
+        Singleton<HUDManager>.Instance.SetButtonFocus(1);
+        Singleton<HUDManager>.Instance.SetButtonFocus(2);
+        Engine.Run(10);
+        ClickGUI(CompassX, BarY);
+        ClickGUI(GazetteX, BarY);
+        ClickGUI(CompassX, BarY);
+        Assert.Equal(new[] { "Gazette", "Compass" }, stage.calls);
+
         // The tutorial's first step waits for the gazette button.
         LoadBundle("Chap1");
         LoadTutorials("Chap1");

@@ -8,6 +8,14 @@ namespace UnityEngine
     public enum TextAlignment { Left, Center, Right }
     public enum FontStyle { Normal, Bold, Italic, BoldAndItalic }
     public enum ScaleMode { StretchToFill, ScaleAndCrop, ScaleToFit }
+    public enum EventType { Repaint }
+
+    /// <summary>The event OnGUI answers: the stand-in runs one OnGUI pass a frame, a repaint that also takes the clicks.</summary>
+    public class Event
+    {
+        public static Event current { get; } = new Event();
+        public EventType type => EventType.Repaint;
+    }
 
     public class GUIContent
     {
