@@ -100,15 +100,14 @@ public class ExplorerManager : StateGraph
 		if(bLeft)
 		{
 			m_iCurrentExplorer--;
-			// Going left from 1 reaches 0 and wraps to 12, and going left from 0 gives -1 and
-			// wraps to 11.
+			// Going left from 1 reaches 0 and wraps to 12, and so does going left from 0.
 			if(m_iCurrentExplorer == 0)
 			{
 				m_iCurrentExplorer = m_iExplorerCount - 1;
 			}
 			if(m_iCurrentExplorer == -1)
 			{
-				m_iCurrentExplorer = m_iExplorerCount - 2;
+				m_iCurrentExplorer = m_iExplorerCount - 1;
 			}
 
 			// The two pictures alternate: the one that slides in gets the new texture offset, and

@@ -215,6 +215,9 @@ public class LevelMG_IleMoine : LevelMG
 
 	private void CheckInitieAnswer()
 	{
+		// Once the three steps are solved the bell is open and there is nothing left to check.
+		if(m_iStep == m_iAnswerInitie.Length)
+			return;
 		// Initie requires the portrait, date wheel and country wheel to match for the current
 		// step.
 		if(mExplorerMng.ExplorerIndex == m_iAnswerInitie[m_iStep] && dateWheel.GetValue() == m_iAnswerInitiedate[m_iStep] && countryWheel.GetValue() == m_iAnswerInitieCountry[m_iStep])
@@ -265,6 +268,8 @@ public class LevelMG_IleMoine : LevelMG
 
 	private void CheckProfaneAnswer()
 	{
+		if(m_iStep == m_iAnswerProfane.Length)
+			return;
 		if(mExplorerMng.ExplorerIndex == m_iAnswerProfane[m_iStep])
 		{
 			animation["ButtonValide_On"].layer = 2;

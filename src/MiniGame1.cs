@@ -419,8 +419,8 @@ public partial class MiniGame1 : CompassMG
 
             GameObject go;
             TextMesh tm;
-            // The number label is created once per checkpoint id, so a label left from an earlier
-            // level is reused and keeps its current text.
+            // The number label is created once per checkpoint id; a label left from an earlier
+            // level is reused, with this level's count and cell.
             if (GameObject.Find("text" + obj.id) == null)
             {
                 go = new GameObject("text" + obj.id);
@@ -440,6 +440,12 @@ public partial class MiniGame1 : CompassMG
 
                 Quaternion tmp = Quaternion.Euler(0, 90, 0);
                 go.transform.rotation = tmp;
+                go.transform.position = new Vector3(ref1.transform.position.x - 0.05f, ref1.transform.position.y, ref1.transform.position.z);
+            }
+            else
+            {
+                go = GameObject.Find("text" + obj.id);
+                go.GetComponent<TextMesh>().text = obj.hit.ToString();
                 go.transform.position = new Vector3(ref1.transform.position.x - 0.05f, ref1.transform.position.y, ref1.transform.position.z);
             }
         }

@@ -36,8 +36,7 @@ public class MiniGame2 : CompassMG
     // Update is called once per frame
     void Update()
     {
-        // Pressing A ends the game at once.
-        if (maxCapsToFinish == capsuleId || Input.GetKeyDown(KeyCode.A))
+        if (maxCapsToFinish == capsuleId)
             isFinish = true;
         // Runs once per board (StartGame and each won board set initialize): it is cleared right
         // after the level is built.
@@ -82,8 +81,8 @@ public class MiniGame2 : CompassMG
     }
 	
 	/// <summary>
-	/// Capsules are only hidden here, not destroyed, and isCapsuleCreated is cleared, so the next
-	/// start instantiates a fresh set.
+	/// Capsules are destroyed here and isCapsuleCreated is cleared, so the next start instantiates
+	/// a fresh set.
 	/// </summary>
 	public override void EndGame()
 	{
@@ -217,7 +216,7 @@ public class MiniGame2 : CompassMG
                 GameObject go = GameObject.Find("Amp_" + i);
                 if (go != null && go.activeSelf)
                 {
-                    go.SetActive(false);
+                    Destroy(go);
                 }
             }
     }

@@ -48,6 +48,11 @@ public class CompassMiniGameTests : GameTest
             go.AddComponent<MG2_ActionClick>().game = game;
         StartFace(game, "MG2_RiddleViewer");
         Engine.Frame();
+        // A key press does not solve the board.
+        Input.SetKey(KeyCode.A, true);
+        Engine.Frame();
+        Input.SetKey(KeyCode.A, false);
+        Assert.False(game.IsFinish());
         // The far end is no neighbour of the path's start: not linked.
         Press(0, 0, 2, 0);
         Assert.Equal(0, game.capsuleId);

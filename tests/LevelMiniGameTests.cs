@@ -247,6 +247,9 @@ public class LevelMiniGameTests : GameTest
         press(valid, 1);
         press(left, 4);
         press(valid, 1);
+        // The bell is open: validating again has nothing left to check.
+        press(valid, 1);
+        Assert.Empty(Engine.Exceptions);
         press(reward, 1);
         Assert.Equal(new[] { "end LevelMG_IleMoine", "click objReward1" }, m_Stage.calls.Skip(m_Stage.calls.Count - 2));
         Assert.Equal(EPhaseType.NULL, Singleton<RiddleManager>.Instance.GetPhaseType());
