@@ -140,7 +140,8 @@ public abstract class LevelBase : StateGraphMB
             usrCamera.useOcclusionCulling = false;
         }
 
-        if(bLookAtGyro)
+        // A scrolling level keeps its viewpoint in the look-at component even without the gyro.
+        if(bLookAtGyro || bScroll)
         {
             if (posCamera1 != null && usrCamera != null)
                 usrCamera.transform.position = posCamera1.position;
@@ -808,10 +809,14 @@ public abstract class LevelBase : StateGraphMB
         m_fLerpEndRot = m_initRot;
 
         // Unwraps the pitch so the lerp takes the short way. With a start of 350 and an end of 10,
-        // the start becomes -10.
-        if (Mathf.Abs(m_fLerpStartRot.x - m_fLerpEndRot.x) > 180)
+        // the start becomes -10; with a start of 10 and an end of 350, it becomes 370.
+        if (m_fLerpStartRot.x - m_fLerpEndRot.x > 180)
         {
             m_fLerpStartRot.x = -(360 - m_fLerpStartRot.x);
+        }
+        else if (m_fLerpEndRot.x - m_fLerpStartRot.x > 180)
+        {
+            m_fLerpStartRot.x += 360;
         }
 
         // An explicit camera change takes 1 second to the other viewpoint. Releasing after a drag

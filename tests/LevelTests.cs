@@ -117,9 +117,9 @@ public class LevelTests : GameTest
 
     /// <summary>
     /// A level of two viewpoints 1000 pixels apart with a door in the middle of the first, played
-    /// by its stage.
+    /// by its stage; the scene's own settings, if any, are made before it starts.
     /// </summary>
-    void PlayLevel(Vector4 v4Constraint = default(Vector4))
+    void PlayLevel(Vector4 v4Constraint = default(Vector4), System.Action scene = null)
     {
         LoadBundle("Common");
         m_Level = LevelScene.Level<Level>("Level");
@@ -128,6 +128,7 @@ public class LevelTests : GameTest
         m_Level.bScroll = true;
         m_Level.v4ConstraintCamera = v4Constraint;
         m_Level.aInteractiveObjects = new[] { LevelScene.Interactive("Door", root, 640, 400) };
+        scene?.Invoke();
 
         Engine.Frame();
         m_Level.SetStage(m_Stage);
@@ -182,6 +183,29 @@ public class LevelTests : GameTest
 
         Input.SetMouseButton(0, false);
         RunUntil(() => m_Level.GetState().Name == "Play");
+        Assert.Equal(m_Level.posCamera2.position, cam.position);
+        Assert.Equal(new[] { "camera Cam2" }, m_Stage.calls);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void AScrollingLevelWithoutTheGyroChangesViewpointTurningTheShortWayBack()
+    {
+        // The camera rests looking two degrees up; it looks two degrees down when the change starts.
+        PlayLevel(default(Vector4), delegate
+        {
+            m_Level.bLookAtGyro = false;
+            m_Level.usrCamera.transform.rotation = Quaternion.Euler(-2, 0, 0);
+        });
+        Transform cam = m_Level.usrCamera.transform;
+        cam.rotation = Quaternion.Euler(2, 0, 0);
+        m_Level.ChangeCamera();
+        while (m_Level.GetState().Name == "Moving")
+        {
+            Assert.True(cam.eulerAngles.x <= 2.01f || cam.eulerAngles.x >= 357.99f, "pitch " + cam.eulerAngles.x);
+            Engine.Frame();
+        }
+        Assert.Equal("Play", m_Level.GetState().Name);
         Assert.Equal(m_Level.posCamera2.position, cam.position);
         Assert.Equal(new[] { "camera Cam2" }, m_Stage.calls);
         Assert.Empty(Engine.Exceptions);
