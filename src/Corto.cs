@@ -184,7 +184,7 @@ public class Corto : StateGraphMB
     
     private void StateMenuEnd()
     {
-        Input.multiTouchEnabled = false;
+        Input.multiTouchEnabled = true;
     }
 
     private void StateMenuGUI()

@@ -49,7 +49,8 @@ public class IDialogAutoTextField : MonoBehaviour {
 				}			
 				
 				// on rajoute 1 pixel pour nous remettre dans la boucle
-				textField.Width ++;			
+				if(textField.Width < fWidthMax)
+					textField.Width ++;			
 				
 				bWaitOneFrame = true;
 			}		

@@ -7,8 +7,9 @@ public class IDialogInGame : MonoBehaviour
 	Transform	initParent;
 	
 	// Use this for initialization
-	void Start () {
-		// Remembered so Stop can reattach the box where it was created.
+	void Awake () {
+		// Remembered so Stop can reattach the box where it was created, before the parented
+		// Start below first activates and moves it.
 		initParent = transform.parent;
 	}
 	

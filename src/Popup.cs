@@ -348,11 +348,14 @@ public class Popup
 	
 	public void Exit()
 	{
-		// Calling Exit during the intro starts the fade-out only after the intro finishes,
-		// measured from this call.
+		// Calling Exit during the intro ends it and fades out from the alpha reached.
 		bExtro = true;
 		
-		fStartTime = Time.time;
+		if(bIntro)
+			fStartTime = Time.time - (fFadeTime - (Time.time - fStartTime));
+		else
+			fStartTime = Time.time;
+		bIntro = false;
 	}
 
         /// <summary>

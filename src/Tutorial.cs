@@ -92,6 +92,7 @@ public class Tutorial
             // the reverse; between two backdrop steps it stays.
             if (m_iCurrentStep >= 0 && m_lstStep[m_iCurrentStep - 1].HasBKG() && !m_lstStep[m_iCurrentStep].HasBKG())
             {
+                bBKGIntro = false;
                 bBKGExtro = true;
                 fStartTime = Time.time;
             }
@@ -107,6 +108,7 @@ public class Tutorial
             // Index is now Count, so the previous step is the last one.
             if (m_lstStep[m_iCurrentStep-1].HasBKG())
             {
+                bBKGIntro = false;
                 bBKGExtro = true;
                 fStartTime = Time.time;
             }

@@ -45,7 +45,7 @@ public class UIButton : MonoBehaviour
 		if(m_bEnable)
 		{		
 			RaycastHit hit;
-			Ray ray = usrCamera.ScreenPointToRay(Input.mousePosition);
+			Ray ray = (usrCamera != null ? usrCamera : Camera.main).ScreenPointToRay(Input.mousePosition);
 		
 			if(Physics.Raycast(ray, out hit, 1000.0f))
 			{

@@ -126,12 +126,17 @@ public class UserInterface : StateGraphMB
     
     public void StateWaitBeginPause()
     {
+		// A screen without a waiting clip has nothing to hold.
+		if( animation[ m_strName + "_Wait" ] == null )
+			return;
 		m_fSpeed				= animation[ m_strName + "_Wait" ].speed;
     	animation[ m_strName + "_Wait" ].normalizedSpeed = 0.0f;
     }
     
     public void StateWaitEndPause()
     {
+		if( animation[ m_strName + "_Wait" ] == null )
+			return;
     	animation[ m_strName + "_Wait" ].speed = m_fSpeed;
     }
 

@@ -233,6 +233,9 @@ public class ScreenTests : GameTest
         Engine.Run(5);
         Assert.False(fadeLevel.IsWaiting());
         RunUntil(fadeLevel.IsWaiting, 7);
+        // It has no waiting clip to hold.
+        fadeLevel.Pause(true);
+        fadeLevel.Pause(false);
         fadeLevel.Exit(0.5f);
         RunUntil(fadeLevel.IsStopped, 17);
         Assert.False(fadeLevel.gameObject.activeSelf);
@@ -244,6 +247,18 @@ public class ScreenTests : GameTest
         fadeCutscene.Exit();
         RunUntil(fadeCutscene.IsStopped, 32);
         Assert.False(fadeCutscene.gameObject.activeSelf);
+        Assert.Empty(Engine.Exceptions);
+    }
+
+    [Fact]
+    public void AButtonWithoutItsOwnCameraIsPointedAtThroughTheMainCamera()
+    {
+        ScreenScene.PixelCamera(null);
+        UIButton button = ScreenScene.Box<UIButton>("OK", null, 640, 400);
+        button.Enable = true;
+        Input.mousePosition = new Vector3(640, 400);
+        Engine.Run(2);
+        Assert.True(button.Click);
         Assert.Empty(Engine.Exceptions);
     }
 

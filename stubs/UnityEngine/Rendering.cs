@@ -26,6 +26,8 @@ namespace UnityEngine
         internal Rect pixelRect => targetTexture != null ? new Rect(0, 0, targetTexture.width, targetTexture.height) : new Rect(0, 0, Screen.width, Screen.height);
 
         internal static Camera[] allCameras => Engine.s_Behaviours.OfType<Camera>().Where(c => !c.m_Destroyed && c.enabled && c.gameObject.activeInHierarchy).ToArray();
+        /// <summary>The first enabled camera (the stand-in has no tags to pick the one tagged MainCamera).</summary>
+        public static Camera main => allCameras.FirstOrDefault();
 
         public void Render() { }
 
