@@ -161,14 +161,20 @@ public class SaveManager : Singleton<SaveManager>
                         catch
                         {
                             Debug.LogError("Fichiers de sauvegarde et de backup corrompus");
-                            // Both copies are unreadable, so the backup is removed too; fields
-                            // keep whatever values were parsed before the failure.
+                            // Both copies are unreadable, so the backup is removed too and the
+                            // game starts from chapter 1.
                             File.Delete(m_strBackupFileName);
+                            m_iStageID = 0;
+                            m_iChapterID = 1;
+                            m_iStageStep = 0;
                         }
                     }
                     else
                     {
                         Debug.LogError("Fichier de sauvegarde corrompu et pas de backup");
+                        m_iStageID = 0;
+                        m_iChapterID = 1;
+                        m_iStageStep = 0;
                     }
                 }
                 else

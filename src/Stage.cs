@@ -573,12 +573,9 @@ public class Stage : StateGraph
 		m_bFadeCutscene = true;
 		m_bTransitionCutscene = true;
 		
-		if (m_bIsInMinigame)
+		// Back to the level means back to the minigame while one runs; another state is kept.
+		if (m_bIsInMinigame && nextState == Level)
 			nextState = LevelMG;
-			else
-			{
-				nextState = Level;
-			}
 		
 		m_NextState = nextState;
 		
@@ -650,12 +647,9 @@ public class Stage : StateGraph
 		m_bTransitionCutscene = bExtro;
 		m_bFadeCutscene = bExtro;
 		
-		if (m_bIsInMinigame)
+		// Back to the level means back to the minigame while one runs; another state is kept.
+		if (m_bIsInMinigame && nextState == Level)
 			nextState = LevelMG;
-			else
-			{
-				nextState = Level;
-			}
 		
 		if (bExtro)
 		{

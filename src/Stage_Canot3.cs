@@ -141,9 +141,10 @@ public class Stage_Canot3 : Stage {
 			WaitAndDo(2f, LaunchDialog0);
 			
 		}
-		else
+		else {
 			m_Chapter.Next(true);
 			m_iStep=20;
+		}
 	}
 	
 	

@@ -191,8 +191,10 @@ public class Stage_Ghetto : Stage
 
     public override void OnMinigameEnd(string strLevelMG)
     {
-        // At step 1 a win gives step 2, which opens the win dialog on the next level begin.
-        m_iStep++;
+        // At step 1 a win gives step 2, which opens the win dialog on the next level begin; a
+        // replay later on leaves the step where it is.
+        if (m_iStep == 1)
+            m_iStep++;
         Singleton<GazetteManager>.Instance.UnLockArticle(3, 9, true);
         Save(m_iStep);
         StopMinigame();

@@ -429,10 +429,11 @@ public class Stage_JackLondon : Stage
 	/// <param name="iAnswer">0 for OK, 1 for cancel.</param>
 	protected override void OnHUDEnd(string strName, int iAnswer)
 	{
-		// Cancel only closes the popup; the book search carries on.
+		// Cancel only closes the popup; the book search carries on with the state the click switched.
 		if (iAnswer == 1)
 		{
 			this.bWaitPopUp = false;
+			this.SwitchJackLondonState(true);
 		}
 		else
 		{

@@ -90,6 +90,12 @@ public class Stage_Maison : Stage
 		if (this.bVipere)
 		{
 			this.m_Level.RemoveInteractiveObject(this.goVipere);
+			// At step 25 the viper was the last condition for the second staircase.
+			if (this.m_iStep == 25)
+			{
+				this.m_Level.SetScrollLock(false);
+				this.goEscalier2.SetActive(true);
+			}
 		}
 	}
 
@@ -103,7 +109,7 @@ public class Stage_Maison : Stage
 		this.goVipere = this.m_Level.GetInteractiveObject(10);
 		this.goEscalier2 = this.m_Level.GetInteractiveObject(12);
 		// The second staircase stays hidden until step 25 and the viper have both been reached;
-		// the step 25 branch below restores it on load.
+		// SetTriggers restores it on load at step 25 once the viper is known.
 		this.goEscalier2.SetActive(false);
 		int num = this.m_iStep;
 		switch (num)
@@ -124,7 +130,6 @@ public class Stage_Maison : Stage
 				this.m_Level.SetInteractiveObjectActive(1, true);
 				this.m_Level.SetInteractiveObjectActive(4, true);
 				this.m_Level.RemoveInteractiveObject(6);
-				this.goEscalier2.SetActive(true);
 				this.m_Level.SetScrollLock(true);
 			}
 			break;

@@ -169,6 +169,7 @@ public class Stage_MeetGozzi : Stage
 				this.bCutsceneInc2 = true;
 				this.bWait = false;
 				this.bTuto1 = true;
+				this.m_strAmbienceMusic = m_strAmbienceMusic2;
 				break;
 			case 2:
 				this.bDialogMonoMisfortune = true;

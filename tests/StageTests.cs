@@ -175,20 +175,38 @@ public class StageTests : SessionTest
         Assert.Empty(Engine.Exceptions);
     }
 
+    [Fact]
+    public void TheHouseContinuedAfterTheFightOpensItsSecondStaircaseOnceTheViperIsTaken()
+    {
+        int iMaison = StagesOf(5).FindIndex(s => s is Stage_Maison);
+        foreach (bool bViper in new[] { true, false })
+        {
+            // The wine door's and the viper's flags, as the stage saves them.
+            NewWorld();
+            Corto corto = Continue(5, iMaison, 25, new[] { 0, bViper ? 1 : 0 });
+            GameSession session = Field<GameSession>(corto, "gameSession");
+            RunUntil(() => LevelOf(session)?.GetState()?.Name == "Play", 1800);
+            Level level = LevelOf(session);
+            Assert.Equal(bViper, level.transform.FindChild("Object12").gameObject.activeSelf);
+            Assert.Equal(!bViper, level.GetScrollLock());
+        }
+        Assert.Empty(Engine.Exceptions);
+    }
+
     static List<Stage> StagesOf(int iChapter)
     {
         return Field<List<Stage>>(Field<List<Chapter>>(new GameSession(), "m_lstChapter")[iChapter], "m_lstStage");
     }
 
     /// <summary>
-    /// The player's save, written as the game writes it, at that step of that stage; Corto's Continue on
-    /// the title launches the session.
+    /// The player's save, written as the game writes it, at that step of that stage with its
+    /// triggers; Corto's Continue on the title launches the session.
     /// </summary>
-    static Corto Continue(int iChapter, int iStage, int iStep)
+    static Corto Continue(int iChapter, int iStage, int iStep, int[] aTriggers = null)
     {
         new GameObject("Driver").AddComponent<StoryDriver>();
         StoryTests.LoadGazette();
-        Singleton<SaveManager>.Instance.Save(iStage, iChapter, iStep, null);
+        Singleton<SaveManager>.Instance.Save(iStage, iChapter, iStep, aTriggers);
         NewWorld();
 
         Stage stage = StagesOf(iChapter)[iStage];
