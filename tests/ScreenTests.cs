@@ -211,8 +211,8 @@ public class ScreenTests : GameTest
     {
         GameObject go = new GameObject(strName);
         go.AddComponent<Animation>();
-        go.animation.AddClip(new AnimationClip { length = 1f }, strName + "_Intro");
-        go.animation.AddClip(new AnimationClip { length = 1f }, strName + "_Extro");
+        go.animation.AddClip(new AnimationClip { length = 0.5f }, strName + "_Intro");
+        go.animation.AddClip(new AnimationClip { length = 0.5f }, strName + "_Extro");
         T ui = go.AddComponent<T>();
         Engine.Frame();
         // The stage hides them once their scene is up.
@@ -237,13 +237,22 @@ public class ScreenTests : GameTest
         fadeLevel.Pause(true);
         fadeLevel.Pause(false);
         fadeLevel.Exit(0.5f);
-        RunUntil(fadeLevel.IsStopped, 17);
+        Engine.Run(5);
+        fadeLevel.Pause(true);
+        Engine.Run(30);
+        fadeLevel.Pause(false);
+        RunUntil(fadeLevel.IsStopped, 12);
         Assert.False(fadeLevel.gameObject.activeSelf);
 
         IFadeCutscene fadeCutscene = FadeUI<IFadeCutscene>("FadeCutscene");
+        fadeCutscene.animation.AddClip(new AnimationClip { length = 0.5f }, "FadeCutscene_Wait");
         fadeCutscene.Play();
         Assert.True(fadeCutscene.gameObject.activeSelf);
         RunUntil(fadeCutscene.IsWaiting, 32);
+        // Its waiting clip plays on at its own speed after a pause.
+        fadeCutscene.Pause(true);
+        fadeCutscene.Pause(false);
+        Assert.Equal(1f, fadeCutscene.animation["FadeCutscene_Wait"].speed);
         fadeCutscene.Exit();
         RunUntil(fadeCutscene.IsStopped, 32);
         Assert.False(fadeCutscene.gameObject.activeSelf);
