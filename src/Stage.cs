@@ -155,7 +155,7 @@ public class Stage : StateGraph
 	{
 	}
 	
-	protected virtual void OnCutsceneBegin(string strDialog)
+	protected virtual void OnCutsceneBegin(string strCutscene)
 	{
 	}
 	
@@ -167,7 +167,7 @@ public class Stage : StateGraph
 	{
 	}
 	
-	protected virtual void OnCutsceneEnd(string strDialog)
+	protected virtual void OnCutsceneEnd(string strCutscene)
 	{
 	}
 	

@@ -66,7 +66,7 @@ public class Stage_CutsceneViewer : Stage
         }
     }
 
-    protected override void OnCutsceneEnd(string strDialog)
+    protected override void OnCutsceneEnd(string strCutscene)
     {
         StopCutscene(m_aCutscene[i], Level, false);
         i++;
