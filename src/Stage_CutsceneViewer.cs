@@ -5,7 +5,7 @@ using UnityEngine;
 /// </summary>
 public class Stage_CutsceneViewer : Stage
 {
-    int i;
+    int m_iCutscene;
     GUIStyle mStyle;
 
     public Stage_CutsceneViewer(Chapter chap) : base (chap)
@@ -35,9 +35,9 @@ public class Stage_CutsceneViewer : Stage
 
     public void LaunchNext()
     {
-        if (i < m_aCutscene.Length && i >= 0)
+        if (m_iCutscene < m_aCutscene.Length && m_iCutscene >= 0)
         {
-            LaunchCutscene(m_aCutscene[i], false);
+            LaunchCutscene(m_aCutscene[m_iCutscene], false);
         }
         else
         {
@@ -54,22 +54,22 @@ public class Stage_CutsceneViewer : Stage
             if (Input.GetKeyDown(KeyCode.Q))
             {
                 // Stepping back from the first entry gives -1, which LaunchNext treats as the end.
-                StopCutscene(m_aCutscene[i], Level, false);
-                i--;
+                StopCutscene(m_aCutscene[m_iCutscene], Level, false);
+                m_iCutscene--;
             }
 
             if (Input.GetKeyDown(KeyCode.D))
             {
-                StopCutscene(m_aCutscene[i], Level, false);
-                i++;
+                StopCutscene(m_aCutscene[m_iCutscene], Level, false);
+                m_iCutscene++;
             }
         }
     }
 
     protected override void OnCutsceneEnd(string strCutscene)
     {
-        StopCutscene(m_aCutscene[i], Level, false);
-        i++;
+        StopCutscene(m_aCutscene[m_iCutscene], Level, false);
+        m_iCutscene++;
     }
 
     /// <summary>
@@ -77,11 +77,11 @@ public class Stage_CutsceneViewer : Stage
     /// </summary>
     public override void OnGUI()
     {
-        if (i < m_aCutscene.Length && i >= 0)
+        if (m_iCutscene < m_aCutscene.Length && m_iCutscene >= 0)
         {
             Color c = GUI.backgroundColor;
             GUI.backgroundColor = Color.black;
-            GUI.Label(new Rect(0, 0, 300, 30), (i + 1) + "/" + m_aCutscene.Length + " : " + m_aCutscene[i], mStyle);
+            GUI.Label(new Rect(0, 0, 300, 30), (m_iCutscene + 1) + "/" + m_aCutscene.Length + " : " + m_aCutscene[m_iCutscene], mStyle);
             GUI.backgroundColor = c;
         }
     }
