@@ -53,9 +53,9 @@ public class Stage_Canot : Stage
         {
             return;
         }
-        foreach (int kIndex in triggers)
+        foreach (int iTrigger in triggers)
         {
-            switch (kIndex)
+            switch (iTrigger)
             {
                 case 0:
                     break;
