@@ -111,8 +111,7 @@ public class Stage_Maison : Stage
 		// The second staircase stays hidden until step 25 and the viper have both been reached;
 		// SetTriggers restores it on load at step 25 once the viper is known.
 		this.goEscalier2.SetActive(false);
-		int num = this.m_iStep;
-		switch (num)
+		switch (this.m_iStep)
 		{
 		case 6:
 			this.m_Level.SetInteractiveObjectActive(6, true);
@@ -123,7 +122,7 @@ public class Stage_Maison : Stage
 		default:
 			// Resuming at 25 rebuilds the after-fight layout that UpdateLevelWithDead produced
 			// during play.
-			if (num == 25)
+			if (this.m_iStep == 25)
 			{
 				this.m_Level.SetInteractiveObjectActive(6, false);
 				this.m_Level.SetInteractiveObjectActive(2, false);
@@ -181,8 +180,7 @@ public class Stage_Maison : Stage
 		{
 			Singleton<HUDManager>.Instance.Stop(true);
 		}
-		int num = this.m_iStep;
-		switch (num)
+		switch (this.m_iStep)
 		{
 		case 6:
 			this.m_Level.SetInteractiveObjectActive(6, true);
@@ -193,11 +191,11 @@ public class Stage_Maison : Stage
 		default:
 			// Each branch advances m_iStep at once so re-entering the level does not replay the
 			// same cutscene or dialog.
-			if (num != 10)
+			if (this.m_iStep != 10)
 			{
-				if (num != 13)
+				if (this.m_iStep != 13)
 				{
-					if (num == 20)
+					if (this.m_iStep == 20)
 					{
 						base.StopAmbiance(false, true, 1.5f);
 						Singleton<SoundManager>.Instance.PlaySound("Chap5_Maison_Musique2", false, 1f, 0f);
@@ -207,17 +205,17 @@ public class Stage_Maison : Stage
 						base.WaitAndDo(2f, new ActionMethod(this.UpdateLevelWithDead));
 						this.m_iStep = 21;
 					}
-					else if (num == 22)
+					else if (this.m_iStep == 22)
 					{
 						base.LaunchDialogInGame(this.m_aDialog[7]);
 						this.m_iStep = 23;
 					}
-					else if (num == 35)
+					else if (this.m_iStep == 35)
 					{
 						base.LaunchDialog(this.m_aDialog[10]);
 						this.m_iStep = 36;
 					}
-					else if (num == 40)
+					else if (this.m_iStep == 40)
 					{
 						this.m_iStep = 41;
 						base.LaunchCutscene(this.m_aCutscene[5], true);
