@@ -255,8 +255,8 @@ public class Stage_Maison : Stage
 
 	protected override void OnCutsceneEnd(string strCutscene)
 	{
-		// flag is passed to StopCutscene; the gun and fight cutscenes pass false, the others true.
-		bool flag = true;
+		// bWithTransition is passed to StopCutscene; the gun and fight cutscenes pass false, the others true.
+		bool bWithTransition = true;
 		switch (strCutscene)
 		{
 		case "CUT_Chap5_Incursion3":
@@ -264,11 +264,11 @@ public class Stage_Maison : Stage
 			break;
 		case "ACT_Chap5_Cushfusil":
 			this.m_iStep = 13;
-			flag = false;
+			bWithTransition = false;
 			break;
 		case "ACT_Chap5_Fight":
 			this.m_iStep = 22;
-			flag = false;
+			bWithTransition = false;
 			break;
 		// The final cutscene hands over to the next stage and returns without StopCutscene.
 		case "CUT_Chap5_Cut2":
@@ -277,7 +277,7 @@ public class Stage_Maison : Stage
 			this.m_Chapter.Next(true);
 			return;
 		}
-		base.StopCutscene(strCutscene, this.Level, flag);
+		base.StopCutscene(strCutscene, this.Level, bWithTransition);
 	}
 
 	protected override void OnDialogInGameEnd(string strDialog)
