@@ -422,7 +422,7 @@ public class Stage_MeetGozzi : Stage
 		// The first compass or gazette click marks the riddle as begun; step 3 also sets it on
 		// reload.
 		if (this.bEngimeBegin == false)
-			this.ChangeAmbiance();
+			this.SetEnigmeBegin();
 		base.OnCompassClick();
 	}
 
@@ -432,14 +432,14 @@ public class Stage_MeetGozzi : Stage
 			return;
 
 		if (this.bEngimeBegin == false)
-			this.ChangeAmbiance();
+			this.SetEnigmeBegin();
 		base.OnGazetteClick();
 	}
 
 	/// <summary>
-	/// Changes the ambiance.
+	/// Marks the riddle as begun.
 	/// </summary>
-	private void ChangeAmbiance()
+	private void SetEnigmeBegin()
 	{
 		this.bEngimeBegin = true;
 	}
