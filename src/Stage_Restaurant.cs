@@ -43,7 +43,7 @@ public class Stage_Restaurant : Stage
         m_aCutscene[4] = "ACT_Chap2_Act5";
 
         m_aRiddle = new string[1];
-        m_aRiddle[0] = "" + m_strName;
+        m_aRiddle[0] = m_strName;
 
         m_aDialog = new string[18];
         m_aDialog[0]= "DIALinGame_Chap2_YeatsInvotory";//visite carriole yeats faim
