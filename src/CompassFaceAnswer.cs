@@ -5,13 +5,13 @@ public class CompassFaceAnswer:CompassFace
 	private CompassTextField textField;
 	private CompassWheel[] aWheels;
 	
-	private CompassFaceDocs answerFace;
+	private CompassFaceDocs docsFace;
 	private Compass m_Compass;
 	
-	public CompassFaceAnswer(Collider faceCollider, CompassCamera faceCamera,GameObject on,CompassTextField text,CompassFaceDocs answer, Compass comp):base(faceCollider,faceCamera,on)
+	public CompassFaceAnswer(Collider faceCollider, CompassCamera faceCamera,GameObject on,CompassTextField text,CompassFaceDocs docs, Compass comp):base(faceCollider,faceCamera,on)
 	{
 		m_Compass=comp;
-		answerFace=answer;
+		docsFace=docs;
 		textField=text;
 	}
 	
@@ -55,7 +55,7 @@ public class CompassFaceAnswer:CompassFace
 			// only plays the failure feedback and keeps the text.
 			if(Singleton<RiddleManager>.Instance.SetAnswer(textField.GetValue()))
 			{
-				answerFace.Reset();
+				docsFace.Reset();
 				textField.Reset();
 				Singleton<SoundManager>.Instance.PlaySound("Interface_Validation",false,0.75f);
 				Exit();
