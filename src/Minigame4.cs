@@ -475,9 +475,9 @@ public class Minigame4 : CompassMG
         {
             GameObject go = Instantiate(ampoule) as GameObject;
             // Capsule anchors here are named "Capsule_" plus the index, unlike the chain puzzle.
-            GameObject path = GameObject.Find("Capsule_" + i) as GameObject;
-            go.transform.position = path.transform.position;
-            go.transform.parent = path.transform;
+            GameObject anchor = GameObject.Find("Capsule_" + i);
+            go.transform.position = anchor.transform.position;
+            go.transform.parent = anchor.transform;
             go.transform.localRotation = Quaternion.Euler(0, 0, 0);
             go.name = "Amp_" + i; ;
             go.SetActive(true);
@@ -516,12 +516,12 @@ public class Minigame4 : CompassMG
         nodeList = nodeList[0].ChildNodes;
         m_Board = new List<MG4Element>();
 
-        int iX = 0;
+        int iIndex = 0;
         foreach (Collider col in Cases)
         {
             // Cases must list the 49 colliders row by row so each index matches its x, y.
-            m_Board.Add(new MG4Element(Bases, col, iX % m_iBoardSize, Mathf.FloorToInt(iX / m_iBoardSize)));
-            ++iX;
+            m_Board.Add(new MG4Element(Bases, col, iIndex % m_iBoardSize, Mathf.FloorToInt(iIndex / m_iBoardSize)));
+            ++iIndex;
         }
         for (int i = 0; i < nodeList.Count; i++)
         {
