@@ -142,14 +142,14 @@ public class Minigame3 : CompassMG
                         j = 0;
                         for (; elt == null && j < m_lstBeginCase.Count; j++)
                         {
-                            bool bCheckPoint = false;
+                            bool bWrongCheckPoint = false;
                             // A checkpoint can only be taken when its number equals the count of
                             // checkpoints already passed, which enforces their order.
                             if (m_lstCase[i].GetType() == typeof(MG3ElementCheck) &&
                                 ((MG3ElementCheck)m_lstCase[i]).CheckPoint != m_iCheckPoint)
-                                bCheckPoint = true;
+                                bWrongCheckPoint = true;
 
-                            if (!bCheckPoint && m_lstBeginCase[j].IsNeighbor(m_lstCase[i]))
+                            if (!bWrongCheckPoint && m_lstBeginCase[j].IsNeighbor(m_lstCase[i]))
                             {
                                 m_lstBeginCase[j].AddElement(m_lstCase[i]);
                                 elt = m_lstCase[i];
@@ -360,9 +360,9 @@ public class Minigame3 : CompassMG
         for (int i = 0; i < nb; i++)
         {
             GameObject go = Instantiate(ampoule) as GameObject;
-            GameObject path = GameObject.Find("Capsule_1" + i) as GameObject;
-            go.transform.position = path.transform.position;
-            go.transform.parent = path.transform;
+            GameObject anchor = GameObject.Find("Capsule_1" + i);
+            go.transform.position = anchor.transform.position;
+            go.transform.parent = anchor.transform;
             go.transform.localRotation = Quaternion.Euler(0, 0, 0);
             go.name = "Amp_" + i; ;
             go.SetActive(true);
