@@ -319,16 +319,16 @@ public partial class MiniGame1 : CompassMG
     private void DrawStartPoint()
     {
         GameObject clone = null;
-        GameObject ref1 = null;
+        GameObject cell = null;
 
         if (gameType == 1 || gameType == 2)
         {
             clone = Instantiate(caseMg1) as GameObject;
             clone.transform.parent = gameObject.transform;
-            ref1 = GameObject.Find("P_" + startPos.x + "_" + startPos.y);
+            cell = GameObject.Find("P_" + startPos.x + "_" + startPos.y);
             clone.name = "start";
             clone.renderer.material.SetColor("_TintColor", Color.red);
-            clone.transform.position = ref1.transform.position;
+            clone.transform.position = cell.transform.position;
             clone.SetActive(true);
             Path.Add(startPos);
             previousPos = startPos;
@@ -339,30 +339,30 @@ public partial class MiniGame1 : CompassMG
             {
                 clone = Instantiate(caseMg1) as GameObject;
                 clone.transform.parent = gameObject.transform;
-                ref1 = GameObject.Find("P_" + ((Vector2)Path[0]).x + "_" + ((Vector2)Path[0]).y);
+                cell = GameObject.Find("P_" + ((Vector2)Path[0]).x + "_" + ((Vector2)Path[0]).y);
                 clone.name = "start";
                 clone.renderer.material.SetColor("_TintColor", gameType == 5 ? col1 : Color.red);
-                clone.transform.position = ref1.transform.position;
+                clone.transform.position = cell.transform.position;
                 clone.SetActive(true);
             }
             if (Path2.Count > 0)
             {
                 clone = Instantiate(caseMg1) as GameObject;
                 clone.transform.parent = gameObject.transform;
-                ref1 = GameObject.Find("P_" + ((Vector2)Path2[0]).x + "_" + ((Vector2)Path2[0]).y);
+                cell = GameObject.Find("P_" + ((Vector2)Path2[0]).x + "_" + ((Vector2)Path2[0]).y);
                 clone.name = "start2";
                 clone.renderer.material.SetColor("_TintColor", gameType == 5 ? col2 : Color.red);
-                clone.transform.position = ref1.transform.position;
+                clone.transform.position = cell.transform.position;
                 clone.SetActive(true);
             }
             if (Path3.Count > 0)
             {
                 clone = Instantiate(caseMg1) as GameObject;
                 clone.transform.parent = gameObject.transform;
-                ref1 = GameObject.Find("P_" + ((Vector2)Path3[0]).x + "_" + ((Vector2)Path3[0]).y);
+                cell = GameObject.Find("P_" + ((Vector2)Path3[0]).x + "_" + ((Vector2)Path3[0]).y);
                 clone.name = "start3";
                 clone.renderer.material.SetColor("_TintColor", gameType == 5 ? col3 : Color.red);
-                clone.transform.position = ref1.transform.position;
+                clone.transform.position = cell.transform.position;
                 clone.SetActive(true);
             }
         }
@@ -373,11 +373,11 @@ public partial class MiniGame1 : CompassMG
             {
                 clone = Instantiate(caseMg1) as GameObject;
                 clone.transform.parent = gameObject.transform;
-                ref1 = GameObject.Find("P_" + tmpV.x + "_" + tmpV.y);
+                cell = GameObject.Find("P_" + tmpV.x + "_" + tmpV.y);
                 // Names start0, start1, ... are what SetStartPoint later destroys.
                 clone.name = "start" + (incr++);
                 clone.renderer.material.SetColor("_TintColor", Color.red);
-                clone.transform.position = ref1.transform.position;
+                clone.transform.position = cell.transform.position;
                 clone.SetActive(true);
                 if (chooseStartPoint)
                     Path.Add(tmpV);
@@ -411,10 +411,10 @@ public partial class MiniGame1 : CompassMG
         {
             GameObject clone = Instantiate(caseMg1) as GameObject;
             clone.transform.parent = gameObject.transform;
-            GameObject ref1 = GameObject.Find("P_" + obj.pos.x + "_" + obj.pos.y);
+            GameObject cell = GameObject.Find("P_" + obj.pos.x + "_" + obj.pos.y);
             clone.name = "check" + obj.id;
             clone.renderer.material.SetColor("_TintColor", obj.color);
-            clone.transform.position = ref1.transform.position;
+            clone.transform.position = cell.transform.position;
             clone.SetActive(true);
 
             GameObject go;
@@ -438,15 +438,14 @@ public partial class MiniGame1 : CompassMG
                 tm.font = font;
                 tm.renderer.material.color = Color.black;
 
-                Quaternion tmp = Quaternion.Euler(0, 90, 0);
-                go.transform.rotation = tmp;
-                go.transform.position = new Vector3(ref1.transform.position.x - 0.05f, ref1.transform.position.y, ref1.transform.position.z);
+                go.transform.rotation = Quaternion.Euler(0, 90, 0);
+                go.transform.position = new Vector3(cell.transform.position.x - 0.05f, cell.transform.position.y, cell.transform.position.z);
             }
             else
             {
                 go = GameObject.Find("text" + obj.id);
                 go.GetComponent<TextMesh>().text = obj.hit.ToString();
-                go.transform.position = new Vector3(ref1.transform.position.x - 0.05f, ref1.transform.position.y, ref1.transform.position.z);
+                go.transform.position = new Vector3(cell.transform.position.x - 0.05f, cell.transform.position.y, cell.transform.position.z);
             }
         }
     }
