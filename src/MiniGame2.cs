@@ -128,7 +128,7 @@ public class MiniGame2 : CompassMG
     }
 
     /// <summary>
-    /// Create the amps prefab and attach them to the plane
+    /// Create the amps prefab and attach them to their anchors
     /// </summary>
     private void InitCapsules(int nb)
     {
@@ -136,10 +136,10 @@ public class MiniGame2 : CompassMG
         {
             GameObject go = Instantiate(ampoule) as GameObject;
             // Capsules are parented to scene objects named "Capsule_" followed by the index.
-            GameObject plane = GameObject.Find("Capsule_" + i);
+            GameObject anchor = GameObject.Find("Capsule_" + i);
 
-            go.transform.position = plane.transform.position;
-            go.transform.parent = plane.transform;
+            go.transform.position = anchor.transform.position;
+            go.transform.parent = anchor.transform;
             go.transform.localRotation = Quaternion.Euler(new Vector3(90, 90, 90));
             go.name = "Amp_" + i;
             go.SetActive(true);
@@ -157,13 +157,13 @@ public class MiniGame2 : CompassMG
             //draw of the start point
             GameObject clone = Instantiate(circle) as GameObject;
             clone.transform.parent = gameObject.transform;
-            GameObject ref1 = GameObject.Find("Point_" + tmp.startPosition.x + "_" + tmp.startPosition.y);
-            MG2_ActionClick action = ref1.GetComponent<MG2_ActionClick>();
+            GameObject cell = GameObject.Find("Point_" + tmp.startPosition.x + "_" + tmp.startPosition.y);
+            MG2_ActionClick action = cell.GetComponent<MG2_ActionClick>();
             action.isChecked = true;
             action.color = tmp.color;
             clone.name = tmp.startPosition.x + "_" + tmp.startPosition.y;
             clone.renderer.material.SetColor("_TintColor", tmp.color);
-            clone.transform.position = ref1.transform.position;
+            clone.transform.position = cell.transform.position;
             clone.SetActive(true);
             clone.AddComponent<RenderQueue>();
             // A high render queue keeps the end markers drawn over the grid.
@@ -171,13 +171,13 @@ public class MiniGame2 : CompassMG
             //draw of the end point
             clone = Instantiate(circle) as GameObject;
             clone.transform.parent = gameObject.transform;
-            ref1 = GameObject.Find("Point_" + tmp.endPosition.x + "_" + tmp.endPosition.y);
-            action = ref1.GetComponent<MG2_ActionClick>();
+            cell = GameObject.Find("Point_" + tmp.endPosition.x + "_" + tmp.endPosition.y);
+            action = cell.GetComponent<MG2_ActionClick>();
             action.isChecked = true;
             action.color = tmp.color;
             clone.name = tmp.endPosition.x + "_" + tmp.endPosition.y;
             clone.renderer.material.SetColor("_TintColor", tmp.color);
-            clone.transform.position = ref1.transform.position;
+            clone.transform.position = cell.transform.position;
             clone.SetActive(true);
             clone.AddComponent<RenderQueue>();
             clone.GetComponent<RenderQueue>().queue = 30000;
