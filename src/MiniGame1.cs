@@ -225,21 +225,21 @@ public partial class MiniGame1 : CompassMG
                     // Colours apply only to type 5, where each path is matched against checkpoints
                     // of the same colour.
                     if (gameType == 5)
-                        col1 = setColor(elemList[i].Attributes["color"].InnerText);
+                        col1 = GetColor(elemList[i].Attributes["color"].InnerText);
                 }
                 else if ((gameType == 3 || gameType == 5) && Path2.Count == 0 && elemList[i].Attributes["id"].InnerText == "2")
                 {
                     Path2.Add(tmpVec);
                     previousPos2 = tmpVec;
                     if (gameType == 5)
-                        col2 = setColor(elemList[i].Attributes["color"].InnerText);
+                        col2 = GetColor(elemList[i].Attributes["color"].InnerText);
                 }
                 else if ((gameType == 3 || gameType == 5) && Path3.Count == 0 && elemList[i].Attributes["id"].InnerText == "3")
                 {
                     Path3.Add(tmpVec);
                     previousPos3 = tmpVec;
                     if (gameType == 5)
-                        col3 = setColor(elemList[i].Attributes["color"].InnerText);
+                        col3 = GetColor(elemList[i].Attributes["color"].InnerText);
                 }
             }
             if (elemList[i].Name == "start" && gameType == 4 && !chooseStartPoint)
@@ -250,7 +250,7 @@ public partial class MiniGame1 : CompassMG
                 CheckPointObject obj = new CheckPointObject();
                 obj.pos = tmpVec;
                 obj.hit = int.Parse(elemList[i].Attributes["hit"].InnerText);
-                obj.color = setColor(elemList[i].Attributes["color"].InnerText);
+                obj.color = GetColor(elemList[i].Attributes["color"].InnerText);
                 // The id also names the "check" and "text" objects that SetCheckPointNumber and
                 // ValidateType5 look up, so ids 1 to 3 must exist for the paths in use.
                 obj.id = int.Parse(elemList[i].Attributes["id"].InnerText);
@@ -612,7 +612,7 @@ public partial class MiniGame1 : CompassMG
     /// <summary>
     /// Unknown names fall back to white.
     /// </summary>
-    private Color setColor(string color)
+    private Color GetColor(string color)
     {
         switch (color)
         {

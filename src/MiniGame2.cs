@@ -118,7 +118,7 @@ public class MiniGame2 : CompassMG
             // Each child is one colour pair: a start cell and an end cell that the player must
             // link.
             ColorGameItem colorItem = new ColorGameItem();
-            colorItem.color = setColor(elemList[i].Attributes["name"].InnerText);
+            colorItem.color = GetColor(elemList[i].Attributes["name"].InnerText);
             colorItem.startPosition = new Vector2(Single.Parse(elemList[i].Attributes["startCaseXPos"].InnerText), Single.Parse(elemList[i].Attributes["startCaseYPos"].InnerText));
             colorItem.endPosition = new Vector2(Single.Parse(elemList[i].Attributes["endCaseXPos"].InnerText), Single.Parse(elemList[i].Attributes["endCaseYPos"].InnerText));
 
@@ -222,9 +222,9 @@ public class MiniGame2 : CompassMG
     }
 
     /// <summary>
-    /// Set the color from XML attribute
+    /// Get the color from XML attribute
     /// </summary>
-    private Color setColor(string color)
+    private Color GetColor(string color)
     {
         switch (color)
         {
