@@ -128,24 +128,24 @@ public class LevelMG_Arsenal : LevelMG
 		if (Input.GetMouseButton(0) && m_bIsFingering)
 		{		
 			// Rotate
-			Vector3 posModified = new Vector3(m_posInitialDisc.x, 
+			Vector3 newAngles = new Vector3(m_posInitialDisc.x, 
 			                                  m_posInitialDisc.y - (m_posInitialMouse.y - Input.mousePosition.y), 
 			                                  m_posInitialDisc.z);
  			// After the 0.5 s quiet period, the drag angle is wrapped into [0, 360) so it can be
  			// compared with the previous frame's Euler angle; for example, -30 becomes 330.
  			if(Time.time - fStartTime > 0.5f)
 			{
-				posModified.y = posModified.y % 360.0f;
-				if(posModified.y < 0)
+				newAngles.y = newAngles.y % 360.0f;
+				if(newAngles.y < 0)
 				{
-					posModified.y = 360 + posModified.y;
+					newAngles.y = 360 + newAngles.y;
 				}
 			
 				// The loop sound is paused when the disc did not move since the last frame; any
 				// movement restarts the 0.5 s window before the next pause check.
-				bool bGoodRotation = Mathf.Abs(posModified.y - oldAngles.y) < 0.01f;
-				Singleton<SoundManager>.Instance.PauseSound(strLoopSFX[iCurrentSFX], bGoodRotation);
-				if(!bGoodRotation)
+				bool bSameAngle = Mathf.Abs(newAngles.y - oldAngles.y) < 0.01f;
+				Singleton<SoundManager>.Instance.PauseSound(strLoopSFX[iCurrentSFX], bSameAngle);
+				if(!bSameAngle)
 				{
 					fStartTime = Time.time;
 				}
@@ -156,7 +156,7 @@ public class LevelMG_Arsenal : LevelMG
 			oldAngles = m_objDisc[0].transform.localEulerAngles;
 			foreach(GameObject objChild in m_objDisc)
 			{
-				objChild.transform.localEulerAngles = posModified;
+				objChild.transform.localEulerAngles = newAngles;
 			}
 		}
 
@@ -184,8 +184,7 @@ public class LevelMG_Arsenal : LevelMG
 		oldAngles = m_objDisc[0].transform.localEulerAngles;
 
 		// Picks one of the three loop sounds; the upper bound of the integer Range is exclusive.
-		int iRandomSFX = Random.Range(0, 3);
-		iCurrentSFX = iRandomSFX;
+		iCurrentSFX = Random.Range(0, 3);
 
 		// The loop is started and then paused at once, so it only becomes audible once the disc
 		// actually moves.
