@@ -231,24 +231,24 @@ public class LevelMG_BaronCorvo : LevelMG
 
 	void CheckAnswer()
 	{
-		bool answer = false;
-		// Here answer being true means some disc is out of place. With a tolerance of 8, a disc at
+		bool bBad = false;
+		// Here bBad being true means some disc is out of place. With a tolerance of 8, a disc at
 		// 5 or 355 counts as aligned and one at 20 does not.
-		for(int i = 0;!answer && i<m_discColliders.Length;i++)
+		for(int i = 0;!bBad && i<m_discColliders.Length;i++)
 		{
 			float curratedY = m_discColliders[i].gameObject.transform.localEulerAngles.y % 360;
 			if(curratedY > m_fAnswerTolerance && Mathf.Abs(curratedY-360) > m_fAnswerTolerance)
 			{
-				answer = true;
+				bBad = true;
 			}
 			// For this disc, an angle within the tolerance of 180 also counts as aligned.
 			if(m_discColliders[i] == discHardColliders[0] && curratedY < 180.0f+m_fAnswerTolerance && curratedY > 180.0f-m_fAnswerTolerance)
 			{
-				answer = false;
+				bBad = false;
 			}
 		}
 
-		if(!answer)
+		if(!bBad)
 		{
 			Singleton<SoundManager>.Instance.PlaySound("SFX_EnigmeNiche_Ok");
 			//Show l'objet dans la salle
