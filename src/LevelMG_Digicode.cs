@@ -52,11 +52,11 @@ public class LevelMG_Digicode : LevelMG {
 	}
 
 
-	void AddNumber(string i)
+	void AddNumber(string strDigit)
 	{
 		Singleton<SoundManager>.Instance.PlaySound("Chap2_Restaurant1_SFX_Code" + Random.Range(1,4));
 
-		textMesh.text += i;
+		textMesh.text += strDigit;
 
 		// Entry is checked once it reaches seven characters. A wrong entry clears the display so
 		// the player can start again.
