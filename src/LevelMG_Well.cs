@@ -165,16 +165,16 @@ public class LevelMG_Well : LevelMG
             {
                 if (m_iIngSelected >= 0)
                 {
-                    int spoon = aSpoon[m_iSpoonSelected].iQuantity;
+                    int iDose = aSpoon[m_iSpoonSelected].iQuantity;
                     // Add fails when the dose would exceed capacity; then neither the count nor
                     // the order changes.
-                    if (container.Add(spoon))
+                    if (container.Add(iDose))
                     {
                         if (aIng[m_iIngSelected].iQuantityUsed == 0)
                         {
                             ++m_iIngUsed;
                         }
-                        aIng[m_iIngSelected].Add(spoon, iOrder);
+                        aIng[m_iIngSelected].Add(iDose, iOrder);
                         // iOrder grows with each dose, so an ingredient's order is the index of
                         // its last dose.
                         ++iOrder;
@@ -191,8 +191,8 @@ public class LevelMG_Well : LevelMG
                 }
                 else
                 {
-                    int spoon = aSpoon[m_iSpoonSelected].iQuantity;
-                    if (container.Remove(spoon))
+                    int iDose = aSpoon[m_iSpoonSelected].iQuantity;
+                    if (container.Remove(iDose))
                     {
                         Singleton<SoundManager>.Instance.PlaySound("Chap5_EnigmePuits_Vider" + UnityEngine.Random.Range(0, 4));
                         // Removing is harmless only while a single ingredient is in the mix. Once
@@ -201,7 +201,7 @@ public class LevelMG_Well : LevelMG
                         if (m_iIngUsed == 1)
                         {
                             var firstIng = GetFirstIngUsed();
-                            aIng[firstIng].Remove(spoon);
+                            aIng[firstIng].Remove(iDose);
                             if (aIng[firstIng].iQuantityUsed <= 0)
                             {
                                 m_iIngUsed = 0;
@@ -238,7 +238,7 @@ public class LevelMG_Well : LevelMG
     /// </summary>
     protected void CheckContainer(bool bStrict = false)
     {
-        int iMaxRare = int.MaxValue;
+        int iMinRare = int.MaxValue;
         int iMaxNomral = 0;
         if (m_bRemoveError)
         {
@@ -251,9 +251,9 @@ public class LevelMG_Well : LevelMG
         {
             if (ingredient.IsRare())
             {
-                if (ingredient.GetOrder() < iMaxRare)
+                if (ingredient.GetOrder() < iMinRare)
                 {
-                    iMaxRare = ingredient.GetOrder();
+                    iMinRare = ingredient.GetOrder();
                 }
             }
             else if (ingredient.GetOrder() > iMaxNomral)
@@ -283,7 +283,7 @@ public class LevelMG_Well : LevelMG
             }
         }
 
-        if (iMaxNomral > iMaxRare)
+        if (iMaxNomral > iMinRare)
         {
             Debug.Log("Fail ! ErrorRare ");
           
