@@ -17,7 +17,7 @@ public class LookAtGyro : MonoBehaviour {
 	private Vector3 initPosition;
 	private Vector3 initPositionFinger;
 	
-	private Vector3 lastMousePosition = new Vector3();
+	private Vector3 initMousePosition = new Vector3();
 	
 	private bool m_bGyroActive = true;
 	private int mFingerID = -1 ;
@@ -176,7 +176,7 @@ public class LookAtGyro : MonoBehaviour {
 		// without movement returns here.
 		if (Input.GetMouseButtonUp(0))
 		{
-			lastMousePosition = Vector3.zero;
+			initMousePosition = Vector3.zero;
 			isFingering = false;
 			
 			if (hasMoved)
@@ -209,8 +209,8 @@ public class LookAtGyro : MonoBehaviour {
 		{
 			// The offset is measured from where the press began, not from the last frame, so the
 			// camera tracks the finger in absolute terms.
-			float X = (lastMousePosition.x - Input.mousePosition.x) / mRatio;
-			float Y = (lastMousePosition.y - Input.mousePosition.y) / mRatio;
+			float X = (initMousePosition.x - Input.mousePosition.x) / mRatio;
+			float Y = (initMousePosition.y - Input.mousePosition.y) / mRatio;
 			if (X > 0.1f || Y > 0.1f || X < -0.1f || Y < -0.1f)
 			{
 				isGyroMoved = true;
@@ -226,7 +226,7 @@ public class LookAtGyro : MonoBehaviour {
 			isExtro = false;
 			hasMoved = false;
 			initPositionFinger = transform.localPosition;
-			lastMousePosition = Input.mousePosition;
+			initMousePosition = Input.mousePosition;
 			isGyroMoved = false;
 		}
 	}
