@@ -108,13 +108,13 @@ public class RoseManager
 
 	private void FillArray(int iIndex)
 	{
-		System.Collections.Generic.List<int> aTmp = new System.Collections.Generic.List<int>();
-		int iTmp = 0;
+		System.Collections.Generic.List<int> lstTakenIndex = new System.Collections.Generic.List<int>();
+		int iPetalIndex = 0;
 		Debug.Log(seqRules[iIndex].Length);
 		// The do/while loops never end unless aPetal holds more petals than the round has true
 		// slots.
 		aPetalToFind = new Petal[seqRules[iIndex].Length];
-		int iNotToTakeIndex = 0;
+		int iSlot = 0;
 		foreach(bool isToTake in seqRules[iIndex])
 		{
 			if(isToTake)
@@ -123,26 +123,26 @@ public class RoseManager
 				// and slot 1 gets a fourth.
 				do
 				{
-					iTmp = Random.Range(0,aPetal.Length);
-				}while(aTmp.Contains(iTmp));
-				aTmp.Add(iTmp);
-				aPetalToFind[iNotToTakeIndex] = aPetal[iTmp];
+					iPetalIndex = Random.Range(0,aPetal.Length);
+				}while(lstTakenIndex.Contains(iPetalIndex));
+				lstTakenIndex.Add(iPetalIndex);
+				aPetalToFind[iSlot] = aPetal[iPetalIndex];
 			}
-			iNotToTakeIndex++;
+			iSlot++;
 		}
 		
-		iNotToTakeIndex = 0;
+		iSlot = 0;
 		foreach(bool isToTake in seqRules[iIndex])
 		{
 			if(!isToTake)
 			{
 				do
 				{
-					iTmp = Random.Range(0,aPetal.Length);
-				}while(aTmp.Contains(iTmp));
-				aPetalToFind[iNotToTakeIndex] = aPetal[iTmp];
+					iPetalIndex = Random.Range(0,aPetal.Length);
+				}while(lstTakenIndex.Contains(iPetalIndex));
+				aPetalToFind[iSlot] = aPetal[iPetalIndex];
 			}
-			iNotToTakeIndex++;
+			iSlot++;
 		}
 		
 	}
