@@ -221,7 +221,7 @@ public abstract class LevelBase : StateGraphMB
     /// <returns></returns>
     protected float LerpScreenRatio(float screenRatio, bool bLow)
     {
-        float fStart, fEnd, fFov1, fFov2, f1, f2, fDelta,fInitial;
+        float fStart, fEnd, fFov1, fFov2, fDelta,fInitial;
         if (bLow)
         {
             fStart = 16f / 10f;
