@@ -43,19 +43,19 @@ public class ArticleMB : MonoBehaviour {
 			
 		// World scale of the background's parent, so text bounds in world units turn into local
 		// scale.
-		float loco = GetScale(articleBKG.transform.parent);
+		float fScale = GetScale(articleBKG.transform.parent);
 		articleBKG.transform.position = articleTXT.renderer.bounds.center;
 		// The divide by 10 assumes a 10-unit plane mesh; 0.1 adds a margin round the text.
-		articleBKG.transform.localScale = new Vector3( (articleTXT.renderer.bounds.max.x - articleTXT.renderer.bounds.min.x) / (10 * loco ) + 0.1f , 1,(articleTXT.renderer.bounds.max.y - articleTXT.renderer.bounds.min.y) / (10 * loco ) + 0.1f);
+		articleBKG.transform.localScale = new Vector3( (articleTXT.renderer.bounds.max.x - articleTXT.renderer.bounds.min.x) / (10 * fScale ) + 0.1f , 1,(articleTXT.renderer.bounds.max.y - articleTXT.renderer.bounds.min.y) / (10 * fScale ) + 0.1f);
 		
 		if(titleTXT.Text != string.Empty ){
 			
 			titleBKG.SetActive(true);
 			
-			loco = GetScale(titleBKG.transform.parent);
+			fScale = GetScale(titleBKG.transform.parent);
 			
 			titleBKG.transform.position = titleTXT.renderer.bounds.center;
-			titleBKG.transform.localScale = new Vector3( articleBKG.transform.localScale.x,1,(titleTXT.renderer.bounds.max.y - titleTXT.renderer.bounds.min.y) / (10 * loco) );
+			titleBKG.transform.localScale = new Vector3( articleBKG.transform.localScale.x,1,(titleTXT.renderer.bounds.max.y - titleTXT.renderer.bounds.min.y) / (10 * fScale) );
 			
 			// un peu mieux
 			titleBKG.transform.position = new Vector3(0,articleBKG.renderer.bounds.max.y + (titleBKG.renderer.bounds.max.y - titleBKG.renderer.bounds.min.y) / 2,titleBKG.transform.position.z );
