@@ -244,13 +244,13 @@ public class Cutscene : MonoBehaviour {
 		// While running, the cutscene counts as finished once none of the pause clips is still
 		// playing; with no pause clips it finishes at once.
 		if(!m_bPause){
-			bool bPauseAnimated = true;
+			bool bPauseAnimEnded = true;
 			foreach(AnimationClip ac in ArrayPauseAnimation){
 				if(gameObject.animation.IsPlaying(ac.name)){
-					bPauseAnimated = false;
+					bPauseAnimEnded = false;
 				}
 			}
-			mIsFinished = bPauseAnimated;
+			mIsFinished = bPauseAnimEnded;
 		}else{
 			// Any tap or left click resumes when paused.
 			if(Input.GetMouseButtonDown(0)){
