@@ -36,13 +36,13 @@ public class GazetteIngredientTable : MonoBehaviour
     public int[] GetIngredientData()
     {
         List<int> tListElt = new List<int>();
-        int iPage = 0;
+        int iIngredient = 0;
         foreach (GameObject p in Ingredients)
         {
             if (p.activeSelf)
-                tListElt.Add(iPage);
+                tListElt.Add(iIngredient);
 
-            iPage++;
+            iIngredient++;
         }
 
         return tListElt.ToArray();
