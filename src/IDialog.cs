@@ -124,28 +124,28 @@ public class IDialog : MonoBehaviour
 		GameObject objPrefab;
 		GameObject objInstant;
 		
-		string strTemp = strState;
+		string strPattern = strState;
 		
 		if (bIG || bForceBKG)
 		{
-			strTemp = "InGame_" + strTemp;
+			strPattern = "InGame_" + strPattern;
 		}
 		if (bLeft)
 		{
-			strTemp += "_Left";
+			strPattern += "_Left";
 		}
 		else
 		{
-			strTemp += "_Right";
+			strPattern += "_Right";
 		}
 		// Example: state "Angry", in-game, left, iShort 2 gives "InGame_Angry_Left_Short02"; the
 		// key must exist in dicPattern.
 		if (iShort > 0)
 		{
-			strTemp += "_Short0" + iShort;
+			strPattern += "_Short0" + iShort;
 		}
 		
-		objPrefab = dicPattern[strTemp];
+		objPrefab = dicPattern[strPattern];
 		objInstant = Instantiate(objPrefab, Vector3.zero, Quaternion.identity) as GameObject;
 		
 		objInstant.SetActive(true);
