@@ -210,8 +210,8 @@ public class Popup
 			}
 	
 			// End caps are scaled to the text height, keeping their aspect ratio.
-			leftWidth = ((float)fHeight / texLeft.height) * texLeft.width;
-			rightWidth = ((float)fHeight / texRight.height) * texRight.width;
+			leftWidth = (fHeight / texLeft.height) * texLeft.width;
+			rightWidth = (fHeight / texRight.height) * texRight.width;
 			
 			textWidth = leftWidth + rightWidth + fWidth;
 			// The box is at least as wide as the buttons: two answers need (128 + 10) * 2 = 276.
@@ -365,23 +365,23 @@ public class Popup
         private float CalcWidth(float fHeight, GUIContent content)
 	{
 		float fFoundWidthMax = widthMax;
-		float iWidth = widthMax;
+		float fTestWidth = widthMax;
 		
-		while(iWidth >= widthMin)
+		while(fTestWidth >= widthMin)
 		{
-			float fCalculHeight = myStyle.CalcHeight(content, iWidth);
+			float fCalculHeight = myStyle.CalcHeight(content, fTestWidth);
 
 			
 			if(fCalculHeight == fHeight)
 			{
-				fFoundWidthMax = iWidth;
+				fFoundWidthMax = fTestWidth;
 			}
 			else
 			{
 				return fFoundWidthMax;
 			}
 
-			iWidth -= (widthMax - widthMin) / iStepWidth;
+			fTestWidth -= (widthMax - widthMin) / iStepWidth;
 		}
 		
 		// Reached when even widthMin keeps the height, so widthMin is used.
