@@ -97,21 +97,21 @@ public class TutorialStepText : TutorialStep
         if (n.Attributes["positionText"] != null)
         {          
             m_bCustumPos = true;
-            string[] atemp;
-            string strTemp;
-            strTemp = n.Attributes["positionText"].InnerText;
+            string[] aPos;
+            string strPos;
+            strPos = n.Attributes["positionText"].InnerText;
             // Longer tokens are replaced first; replacing "#W" first would turn "#W/2" into a
             // number followed by "/2". E.g. with width 1024, "#W/2,100" becomes "512,100".
-            strTemp = strTemp.Replace("#W/2", (Singleton<GUIManager>.Instance.OriginalWidth / 2).ToString());
-            strTemp = strTemp.Replace("#W/4", (Singleton<GUIManager>.Instance.OriginalWidth / 4).ToString());
-            strTemp = strTemp.Replace("#H/2", (Singleton<GUIManager>.Instance.OriginalHeight / 2).ToString());
-            strTemp = strTemp.Replace("#W", Singleton<GUIManager>.Instance.OriginalWidth.ToString());
-            strTemp = strTemp.Replace("#H", Singleton<GUIManager>.Instance.OriginalHeight.ToString());
+            strPos = strPos.Replace("#W/2", (Singleton<GUIManager>.Instance.OriginalWidth / 2).ToString());
+            strPos = strPos.Replace("#W/4", (Singleton<GUIManager>.Instance.OriginalWidth / 4).ToString());
+            strPos = strPos.Replace("#H/2", (Singleton<GUIManager>.Instance.OriginalHeight / 2).ToString());
+            strPos = strPos.Replace("#W", Singleton<GUIManager>.Instance.OriginalWidth.ToString());
+            strPos = strPos.Replace("#H", Singleton<GUIManager>.Instance.OriginalHeight.ToString());
             //Découpage
-            atemp = strTemp.Split(',');
+            aPos = strPos.Split(',');
             // Both parts must parse as whole numbers after substitution, or the constructor
             // throws.
-            m_v2TextPos = new Vector2(int.Parse(atemp[0]), int.Parse(atemp[1]));
+            m_v2TextPos = new Vector2(int.Parse(aPos[0]), int.Parse(aPos[1]));
         }
         else
         {
