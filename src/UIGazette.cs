@@ -58,11 +58,11 @@ public class UIGazette : MonoBehaviour
         m_Texture = Resources.Load("Common/Standard/Textures/Gazette/" + t) as Texture;
         // The plane keeps the image's aspect ratio. For example, a 1200x600 image gives a scale x
         // of 2, which is over 1.5, so the wider camera size of 8 is used.
-        float f = (float)m_Texture.width / (float)m_Texture.height;
-        plane.localScale = new Vector3(f, 1, 1);
+        float fRatio = (float)m_Texture.width / (float)m_Texture.height;
+        plane.localScale = new Vector3(fRatio, 1, 1);
         plane.renderer.material.mainTexture = m_Texture;
 
-        if (f > 1.50f)
+        if (fRatio > 1.50f)
             usrCamera.orthographicSize = 8f;
         else
             usrCamera.orthographicSize = 6f;
