@@ -32,14 +32,13 @@ public class SoundManager : Singleton<SoundManager>
             m_GameObject = new GameObject(GetType().ToString());
         }
 
-        GameObject gameObject = m_GameObject;
-        gameObject.AddComponent<AudioListener>();
+        m_GameObject.AddComponent<AudioListener>();
         if (m_AudioSources == null)
         {
             m_AudioSources = new AudioSource[AUDIOSOURCECOUNT];
             for (int i = 0; i < m_AudioSources.Length; i++)
             {
-                m_AudioSources[i] = gameObject.AddComponent<AudioSource>();
+                m_AudioSources[i] = m_GameObject.AddComponent<AudioSource>();
                 m_AudioSources[i].playOnAwake = false;
             }
         }
@@ -75,10 +74,9 @@ public class SoundManager : Singleton<SoundManager>
 			return;
 		}
 
-        AudioSource[] sources = m_AudioSources;
         // Takes the first idle source that has no active fade; if all ten are busy, the sound is
         // dropped silently.
-        foreach (AudioSource a in sources)
+        foreach (AudioSource a in m_AudioSources)
         {
             bool fadeDontPlay = false;
             foreach (SoundFade f in m_Fade)
@@ -117,8 +115,7 @@ public class SoundManager : Singleton<SoundManager>
 			return;
 		}
 		
-		AudioSource[] sources = m_AudioSources;
-		foreach (AudioSource a in sources)
+		foreach (AudioSource a in m_AudioSources)
 		{
 			bool fadeDontPlay = false;
 			foreach (SoundFade f in m_Fade)
@@ -390,7 +387,7 @@ public class SoundManager : Singleton<SoundManager>
 
 public class SoundCallBack
 {
-	private AudioSource iAudioSource;
+	private AudioSource m_AudioSource;
 	private CallBack cb;
 
 	private bool isLaunch;
@@ -401,13 +398,13 @@ public class SoundCallBack
 	/// </summary>
 	public SoundCallBack(AudioSource audioSource, CallBack callBack)
 	{
-		iAudioSource = audioSource;
+		m_AudioSource = audioSource;
 		cb = callBack;
 	}
 
 	public AudioSource AudioSrc
 	{
-		get { return iAudioSource; }
+		get { return m_AudioSource; }
 	}
 	
 	public CallBack Cb
