@@ -210,10 +210,10 @@ public class ResBundleUser : ResBundle
 
 	private void StateUnloadingSoundBegin()
 	{
-		foreach(AudioClip item in m_dicSound.Values)
+		foreach(AudioClip clip in m_dicSound.Values)
 		{
-			if(item != null)
-				Resources.UnloadAsset(item);
+			if(clip != null)
+				Resources.UnloadAsset(clip);
 		}
 
 		m_dicSound.Clear();
