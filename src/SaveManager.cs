@@ -105,10 +105,10 @@ public class SaveManager : Singleton<SaveManager>
                 {
                     // A resource save is read as plain XML, not decrypted; the cast throws if the
                     // resource is missing, which lands in the catch below.
-                    TextAsset xmlDocument = (TextAsset)Resources.Load("Save/" + strSaveFile);
-                    string strContent = xmlDocument.text;
+                    TextAsset xmlAsset = (TextAsset)Resources.Load("Save/" + strSaveFile);
+                    string strContent = xmlAsset.text;
                     m_XMLDoc.LoadXml(strContent);
-                    Resources.UnloadAsset(xmlDocument);
+                    Resources.UnloadAsset(xmlAsset);
                 }
                 else
                 {
@@ -420,15 +420,15 @@ public class SaveManager : Singleton<SaveManager>
                 {
                     // Each page gets only the articles whose PageId matches it, so an article
                     // pointing to a page not in aPages is not written.
-                    foreach (ArticleData iArticleData in aArticles)
+                    foreach (ArticleData articleData in aArticles)
                     {
-                        if (iArticleData.PageId == iPageId)
+                        if (articleData.PageId == iPageId)
                         {
                             XmlNode articleNode = doc.CreateElement("article");
                             XmlAttribute articleIdAttribute = doc.CreateAttribute("id");
-                            articleIdAttribute.Value = iArticleData.ArticleId.ToString();
+                            articleIdAttribute.Value = articleData.ArticleId.ToString();
                             XmlAttribute articleNewAttribute = doc.CreateAttribute("new");
-                            articleNewAttribute.Value = iArticleData.New.ToString();
+                            articleNewAttribute.Value = articleData.New.ToString();
 
                             // On Attribut
                             articleNode.Attributes.Append(articleIdAttribute);
