@@ -80,7 +80,7 @@ public class RiddleManager : Singleton<RiddleManager>
     /// <summary>
     /// Charge RiddleManager avec les énigmes
     /// </summary>
-    public void Load(string iName, bool bAdditive=false)
+    public void Load(string strName, bool bAdditive=false)
     {
         // Dispose from old riddle and hints if not spécified
         isRiddlefinish = false;
@@ -111,9 +111,9 @@ public class RiddleManager : Singleton<RiddleManager>
         // The root element must have a "chap" attribute, and chap scopes the text lookups for
         // answers and hints.
         chap = root.Attributes["chap"].InnerText;
-        // iName is inserted into the XPath unescaped, so a name containing a quote breaks the
+        // strName is inserted into the XPath unescaped, so a name containing a quote breaks the
         // query.
-        Nodelist = root.SelectNodes("descendant::enigmesGroup[@name='" + iName + "']");
+        Nodelist = root.SelectNodes("descendant::enigmesGroup[@name='" + strName + "']");
         //for group nodes
         for (int i = 0; i < Nodelist.Count; i++)
         {
@@ -202,7 +202,7 @@ public class RiddleManager : Singleton<RiddleManager>
 
                 // The key is parsed from the "key" attribute and used both as the map key and as
                 // Riddle.Key, so SetCode can match either one.
-                this.aRiddleGroups.Add(int.Parse(GroupNodelist[j].Attributes["key"].InnerText), new Riddle((EDifficultyType)Enum.Parse(typeof(EDifficultyType), GroupNodelist[j].Attributes["type"].InnerText), iName, int.Parse(GroupNodelist[j].Attributes["key"].InnerText), tPhaseList));
+                this.aRiddleGroups.Add(int.Parse(GroupNodelist[j].Attributes["key"].InnerText), new Riddle((EDifficultyType)Enum.Parse(typeof(EDifficultyType), GroupNodelist[j].Attributes["type"].InnerText), strName, int.Parse(GroupNodelist[j].Attributes["key"].InnerText), tPhaseList));
                 // A fresh list is made for each riddle because the Riddle keeps the list it was
                 // given.
                 tPhaseList = new ArrayList();
