@@ -59,9 +59,9 @@ public class IHelp : MonoBehaviour {
 		// empty.
 		for(int i=0; i<5; i++)
 		{
-			string aRiddleText = Singleton<TextManager>.Instance.GetText("HELP_"+m_strRiddle+"_"+i, "Help", m_strChapter);
+			string strHelpText = Singleton<TextManager>.Instance.GetText("HELP_"+m_strRiddle+"_"+i, "Help", m_strChapter);
 			
-			if(aRiddleText != string.Empty)
+			if(strHelpText != string.Empty)
 			{
 				m_aButtons[i].SetText(Singleton<TextManager>.Instance.GetText("CLUE_"+i, "Dictionary", "Common"));
 				m_aButtons[i].SetVisible(true);
