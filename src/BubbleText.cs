@@ -14,7 +14,7 @@ public class BubbleText : MonoBehaviour
     /// </summary>
     public bool isAlphaAnimated = false;
     Color m_baseColor;
-    Material m_refColor;
+    Material m_refMaterial;
 
     private TextMesh m_textMesh;
 
@@ -31,7 +31,7 @@ public class BubbleText : MonoBehaviour
             // read here.
             Color color = renderer.materials[0].color;
             m_baseColor = new Color(color.r, color.g, color.b, color.a);
-            m_refColor = transform.parent.renderer.materials[0];
+            m_refMaterial = transform.parent.renderer.materials[0];
         }
 	}
 	
@@ -40,7 +40,7 @@ public class BubbleText : MonoBehaviour
     {
         if (isAlphaAnimated)
         {
-            m_baseColor.a = m_refColor.color.a;
+            m_baseColor.a = m_refMaterial.color.a;
             renderer.material.color = m_baseColor;
         }
 	}
