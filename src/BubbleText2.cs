@@ -6,17 +6,17 @@ public class BubbleText2 : MonoBehaviour
     public string strDictionary;
     public string strText;
 
-    private CCText m_textMesh;
+    private CCText m_ccText;
 
     // Use this for initialization
     void Start()
     {
-        m_textMesh = gameObject.GetComponent<CCText>();
-        m_textMesh.Text = Singleton<TextManager>.Instance.GetText(strText, "Cutscene", strDictionary);
+        m_ccText = gameObject.GetComponent<CCText>();
+        m_ccText.Text = Singleton<TextManager>.Instance.GetText(strText, "Cutscene", strDictionary);
     }
 
     public void UpdateText(string strID)
     {
-        m_textMesh.Text = Singleton<TextManager>.Instance.GetText(strID, "Cutscene", strDictionary);
+        m_ccText.Text = Singleton<TextManager>.Instance.GetText(strID, "Cutscene", strDictionary);
     }
 }
