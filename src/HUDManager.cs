@@ -99,17 +99,17 @@ public class HUDManager : Singleton<HUDManager>
     {
         Rect menuRect = new Rect(130f, 0f, 315f, 80f);
 
-        Vector3 middlePoint = new Vector3(menuRect.x, menuRect.y, 0);
-        Vector3 endPoint = new Vector3(menuRect.width, menuRect.height, 0);
+        Vector3 cornerPoint = new Vector3(menuRect.x, menuRect.y, 0);
+        Vector3 sizePoint = new Vector3(menuRect.width, menuRect.height, 0);
 
         // The width and height are transformed as points; with no translation this just scales
         // them.
-        middlePoint = GUIManager.Instance.GetMatrix().MultiplyPoint3x4(middlePoint);
-        endPoint = GUIManager.Instance.GetMatrix().MultiplyPoint3x4(endPoint);
+        cornerPoint = GUIManager.Instance.GetMatrix().MultiplyPoint3x4(cornerPoint);
+        sizePoint = GUIManager.Instance.GetMatrix().MultiplyPoint3x4(sizePoint);
 
-        Debug.Log(middlePoint + "" + endPoint + "" + menuRect);
+        Debug.Log(cornerPoint + "" + sizePoint + "" + menuRect);
         // Returns screen pixels, for hit tests against screen coordinates rather than GUI space.
-        return new Rect(middlePoint.x, middlePoint.y, endPoint.x, endPoint.y);
+        return new Rect(cornerPoint.x, cornerPoint.y, sizePoint.x, sizePoint.y);
     }
 
     protected override void OnCreate()
