@@ -3,7 +3,7 @@ using System.Collections;
 
 /// <summary>
 /// Draws the top menu bar, help button, back button, and new-item alerts; bars slide vertically via
-/// xBase and xBaseHelp.
+/// yBase and yBaseHelp.
 /// </summary>
 public class HUDManager : Singleton<HUDManager>
 {
@@ -38,15 +38,15 @@ public class HUDManager : Singleton<HUDManager>
     Texture texGazetteOff;
     Texture texHelp;
 
-    float xBaseEnd;
+    float yBaseEnd;
     /// <summary>
-    /// Hidden offset above the screen; the bar slides from -80 to xBaseEnd, which defaults to 0.
+    /// Hidden offset above the screen; the bar slides from -80 to yBaseEnd, which defaults to 0.
     /// </summary>
-    float xBaseBegin = -80f;
-    float xBase;
-    float xBaseEndHelp;
-    float xBaseBeginHelp = -80f;
-    float xBaseHelp;
+    float yBaseBegin = -80f;
+    float yBase;
+    float yBaseEndHelp;
+    float yBaseBeginHelp = -80f;
+    float yBaseHelp;
 
     bool m_bHelp = false;
     bool m_bDisableAll = false;
@@ -155,7 +155,7 @@ public class HUDManager : Singleton<HUDManager>
 
         m_fStartTimeHelp = Time.time;
 
-        xBaseHelp = xBaseBeginHelp;
+        yBaseHelp = yBaseBeginHelp;
     }
 
     public void StopHelp()
@@ -168,7 +168,7 @@ public class HUDManager : Singleton<HUDManager>
             m_fStartTimeHelp = Time.time - (m_fAnimTime - (Time.time - m_fStartTimeHelp));
         else
             m_fStartTimeHelp = Time.time;
-        xBaseHelp = xBaseEndHelp;
+        yBaseHelp = yBaseEndHelp;
         m_bIntroHelp = false;
 
         // Applied at once so the position updates this frame.
@@ -191,12 +191,12 @@ public class HUDManager : Singleton<HUDManager>
 
             m_fStartTime = Time.time;
 
-            xBase = xBaseBegin;
+            yBase = yBaseBegin;
         }
         else
         {
             // Without intro the bar appears already in place.
-            xBase = xBaseEnd;
+            yBase = yBaseEnd;
         }
     }
 
@@ -216,12 +216,12 @@ public class HUDManager : Singleton<HUDManager>
                 m_fStartTime = Time.time - (m_fAnimTime - (Time.time - m_fStartTime));
             else
                 m_fStartTime = Time.time;
-            xBase = xBaseEnd;
+            yBase = yBaseEnd;
             m_bIntro = false;
         }
         else
         {
-            xBase = xBaseBegin;
+            yBase = yBaseBegin;
             // Hides immediately with no slide.
             m_bActive = false;
             m_bExtro = false;
@@ -250,14 +250,14 @@ public class HUDManager : Singleton<HUDManager>
         if (m_bIntro)
         {
             if (Time.time - m_fStartTime < m_fAnimTime)
-                xBase = xBaseBegin * (1 - ((Time.time - m_fStartTime) / m_fAnimTime));
+                yBase = yBaseBegin * (1 - ((Time.time - m_fStartTime) / m_fAnimTime));
             else
                 m_bIntro = false;
         }
         else if (m_bExtro)
         {
             if (Time.time - m_fStartTime < m_fAnimTime)
-                xBase = xBaseBegin * ((Time.time - m_fStartTime) / m_fAnimTime);
+                yBase = yBaseBegin * ((Time.time - m_fStartTime) / m_fAnimTime);
             else
             {
                 m_bExtro = false;
@@ -267,7 +267,7 @@ public class HUDManager : Singleton<HUDManager>
         }
         else
         {
-            xBase = xBaseEnd;
+            yBase = yBaseEnd;
         }
     }
 
@@ -279,14 +279,14 @@ public class HUDManager : Singleton<HUDManager>
         if (m_bIntroHelp)
         {
             if (Time.time - m_fStartTimeHelp < m_fAnimTime)
-                xBaseHelp = xBaseBeginHelp * (1 - ((Time.time - m_fStartTimeHelp) / m_fAnimTime));
+                yBaseHelp = yBaseBeginHelp * (1 - ((Time.time - m_fStartTimeHelp) / m_fAnimTime));
             else
                 m_bIntroHelp = false;
         }
         else if (m_bExtroHelp)
         {
             if (Time.time - m_fStartTimeHelp < m_fAnimTime)
-                xBaseHelp = xBaseBeginHelp * ((Time.time - m_fStartTimeHelp) / m_fAnimTime);
+                yBaseHelp = yBaseBeginHelp * ((Time.time - m_fStartTimeHelp) / m_fAnimTime);
             else
             {
                 m_bExtroHelp = false;
@@ -295,7 +295,7 @@ public class HUDManager : Singleton<HUDManager>
         }
         else
         {
-            xBaseHelp = xBaseEndHelp;
+            yBaseHelp = yBaseEndHelp;
         }
     }
 
@@ -441,7 +441,7 @@ public class HUDManager : Singleton<HUDManager>
 
         if (m_bHelp)
         {
-            if (GUI.Button(new Rect(450, xBaseHelp, 58, 80), texHelp, new GUIStyle()) && TutoManager.Instance.DoAction("HUD_Help") && !mStage.IsInOption())
+            if (GUI.Button(new Rect(450, yBaseHelp, 58, 80), texHelp, new GUIStyle()) && TutoManager.Instance.DoAction("HUD_Help") && !mStage.IsInOption())
             {
                 Singleton<SoundManager>.Instance.PlaySound("Interface_Menu_Bouton", false, 1f, 0.5f);
                 mStage.OnHelpClick();
@@ -470,8 +470,8 @@ public class HUDManager : Singleton<HUDManager>
 
         Singleton<GUIManager>.Instance.BeginGUI();
 
-        // Note xBase moves the group vertically; 80 is the bar height.
-        GUI.BeginGroup(new Rect(0, xBase, Singleton<GUIManager>.Instance.OriginalWidth, 80));//taille de la bar de menu
+        // Note yBase moves the group vertically; 80 is the bar height.
+        GUI.BeginGroup(new Rect(0, yBase, Singleton<GUIManager>.Instance.OriginalWidth, 80));//taille de la bar de menu
         //display bkg
             GUI.BeginGroup(new Rect(90, 0, 400, 80), texBKG, nullstyle);
 
