@@ -470,7 +470,7 @@ public class HUDManager : Singleton<HUDManager>
 
         Singleton<GUIManager>.Instance.BeginGUI();
 
-        // Note yBase moves the group vertically; 80 is the bar height.
+        // yBase moves the group vertically; 80 is the bar height.
         GUI.BeginGroup(new Rect(0, yBase, Singleton<GUIManager>.Instance.OriginalWidth, 80));//taille de la bar de menu
         //display bkg
             GUI.BeginGroup(new Rect(90, 0, 400, 80), texBKG, nullstyle);
