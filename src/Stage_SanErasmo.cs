@@ -48,8 +48,8 @@ public class Stage_SanErasmo : Stage {
         if (triggers == null) {
             return;
         }
-        foreach (int kIndex in triggers) {
-            switch (kIndex) {
+        foreach (int iTrigger in triggers) {
+            switch (iTrigger) {
                 case 0:
                     break;
                 case 1:
